@@ -30,7 +30,7 @@ namespace DRADAVAN
             SetWorkingDirectoryLevel(theParentDirectoryLevel);
             // The working directory ends with a backslash so file names can be appended to it
             // directly.
-            m_WorkingDirectory = APP.GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + "\\";
+            m_WorkingDirectory = GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + "\\";
 
             string aConfig_Filepath = m_WorkingDirectory + Application.ProductName + ".ini";
             m_ConfigFile = new IniConfigFile(aConfig_Filepath);
@@ -120,7 +120,7 @@ namespace DRADAVAN
 
             string aTextString = "[Config]\r\n";
 
-            string aWorkingDirectory = APP.GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + @"\";
+            string aWorkingDirectory = GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + @"\";
             aFilepath = aWorkingDirectory + "Help.htm";
 
             // An existing file is left as it is; only a missing one gets the "[Config]" header.
@@ -139,7 +139,7 @@ namespace DRADAVAN
 
             string aTextString = "[Config]\r\n";
 
-            string aWorkingDirectory = APP.GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + @"\";
+            string aWorkingDirectory = GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + @"\";
             aFilepath = aWorkingDirectory + "Config.ini";
 
             if (!File.Exists(aFilepath))

@@ -4,8 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
-using XTESLIB;
-
 
 namespace DRADAVAN
     {

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using DRADAVAN;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObneVia.Tests
+{
+    /// <summary>
+    /// A fresh working folder for one test, made current, with the program's Globals (settings
+    /// and help file) in it and the stand-in programs of stubs/bin first on PATH.
+    /// </summary>
+    public class WorkingFolder : IDisposable
+    {
+        public static readonly string c_RepositoryFolder = FindRepositoryFolder();
+        public readonly string m_Folder;
+        private readonly string m_PreviousFolder;
+
+        static WorkingFolder()
+        {
+            string aStubs = Path.Combine(c_RepositoryFolder, "stubs", "bin");
+            Environment.SetEnvironmentVariable("PATH", aStubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        public WorkingFolder(bool theMakeGlobals = true)
+        {
+            m_Folder = Path.Combine(Path.GetTempPath(), "ObneVia.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(m_Folder);
+            m_PreviousFolder = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(m_Folder);
+            if (theMakeGlobals) new Globals();
+        }
+
+        public string PathOf(string theName)
+        {
+            return Path.Combine(m_Folder, theName);
+        }
+
+        /// <summary>
+        /// Waits for the stand-in programs' log to hold the given number of lines and returns it.
+        /// </summary>
+        public string StubLog(int theLines = 1)
+        {
+            string aLog = PathOf("stubs.log");
+            for (int i = 0; i < 200; i++)
+            {
+                if (File.Exists(aLog) && File.ReadAllLines(aLog).Length >= theLines) return File.ReadAllText(aLog);
+                Thread.Sleep(50);
+            }
+            return File.Exists(aLog) ? File.ReadAllText(aLog) : "";
+        }
+
+        public void Dispose()
+        {
+            Directory.SetCurrentDirectory(m_PreviousFolder);
+            try { Directory.Delete(m_Folder, true); } catch (IOException) { }
+        }
+
+        private static string FindRepositoryFolder()
+        {
+            string aFolder = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(aFolder, "stubs"))) aFolder = Path.GetDirectoryName(aFolder.TrimEnd('/'));
+            return aFolder;
+        }
+    }
+}
