@@ -20,23 +20,6 @@ namespace ObneVia.Tests
             m_Folder.Dispose();
         }
 
-        /// <summary>
-        /// Runs theAction on the dialog of type T once it is shown, from the message loop of the
-        /// modal dialogs.
-        /// </summary>
-        private static void OnDialog<T>(Action<T> theAction) where T : Form
-        {
-            var aTimer = new Timer { Interval = 100 };
-            aTimer.Tick += (theSender, theArgs) =>
-            {
-                T aDialog = Application.OpenForms.OfType<T>().FirstOrDefault(theForm => theForm.Visible);
-                if (aDialog == null) return;
-                aTimer.Dispose();
-                theAction(aDialog);
-            };
-            aTimer.Start();
-        }
-
         private static ComboBox Combo(Form theDialog, string theName)
         {
             return (ComboBox)theDialog.Controls[theName];
@@ -49,7 +32,7 @@ namespace ObneVia.Tests
 
         private void OpenOptions(Action<RadioSetupDialog> theAction)
         {
-            OnDialog(theAction);
+            WorkingFolder.OnDialog(theAction);
             m_Form.MainMenuStrip.Items.OfType<ToolStripMenuItem>().Single(theItem => theItem.Name == "MI_MainMenu_Tools")
                   .DropDownItems["MI_MainMenu_Tools_Options"].PerformClick();
         }
@@ -123,7 +106,7 @@ namespace ObneVia.Tests
 
             OpenOptions(theDialog =>
             {
-                OnDialog<SerialPortSetupDialog>(theSerial =>
+                WorkingFolder.OnDialog<SerialPortSetupDialog>(theSerial =>
                 {
                     Assert.Equal(new[] { "COM7", "9600", "7", "Two", "Even", "XOnXOff" }, aFields.Select(theField => Combo(theSerial, theField).Text));
                     Assert.Equal(m_Ports, Combo(theSerial, "CB_PortName").Items.Cast<string>());
@@ -134,7 +117,7 @@ namespace ObneVia.Tests
                 });
                 Click(theDialog, "B_CAT");
 
-                OnDialog<SerialPortSetupDialog>(theSerial =>
+                WorkingFolder.OnDialog<SerialPortSetupDialog>(theSerial =>
                 {
                     Assert.Equal(new[] { "COM9", "1200", "8", "One", "None", "None" }, aFields.Select(theField => Combo(theSerial, theField).Text));
                     Combo(theSerial, "CB_BaudRate").SelectedItem = "4800";

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using DRADAVAN;
 using Xunit;
 
@@ -51,6 +53,23 @@ namespace ObneVia.Tests
                 Thread.Sleep(50);
             }
             return File.Exists(aLog) ? File.ReadAllText(aLog) : "";
+        }
+
+        /// <summary>
+        /// Runs theAction on the dialog of type T once it is shown, from the message loop of the
+        /// modal dialogs.
+        /// </summary>
+        public static void OnDialog<T>(Action<T> theAction) where T : Form
+        {
+            var aTimer = new System.Windows.Forms.Timer { Interval = 100 };
+            aTimer.Tick += (theSender, theArgs) =>
+            {
+                T aDialog = Application.OpenForms.OfType<T>().FirstOrDefault(theForm => theForm.Visible);
+                if (aDialog == null) return;
+                aTimer.Dispose();
+                theAction(aDialog);
+            };
+            aTimer.Start();
         }
 
         public void Dispose()
