@@ -339,8 +339,8 @@ namespace DRADAVAN
         }
 
         /// <summary>
-        /// Opens a visible Internet Explorer window at m_URL, waits one second, then quits it.
-        /// Nothing is read from the page. theURL is not used here; m_URL is used instead.
+        /// Opens a visible Internet Explorer window at theURL, waits one second, then quits it.
+        /// Nothing is read from the page.
         /// </summary>
         public AppErrorCode TestMSIE(ref string theResult, string theURL)
         {
@@ -349,7 +349,7 @@ namespace DRADAVAN
 
             SHDocVw.InternetExplorer IE = new SHDocVw.InternetExplorer();
             IE.Visible = true;
-            object URLAddress = m_URL;
+            object URLAddress = theURL;
 
             IE.Navigate2(ref URLAddress, ref URLZero, ref URLZero, ref URLZero);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -25,6 +26,8 @@ namespace ObneVia.Tests
         {
             string aStubs = Path.Combine(c_RepositoryFolder, "stubs", "bin");
             Environment.SetEnvironmentVariable("PATH", aStubs + ":" + Environment.GetEnvironmentVariable("PATH"));
+            // Mono's file dialogs start on the desktop and refuse a file name while it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
         }
 
         public WorkingFolder(bool theMakeGlobals = true)
@@ -56,20 +59,38 @@ namespace ObneVia.Tests
         }
 
         /// <summary>
-        /// Runs theAction on the dialog of type T once it is shown, from the message loop of the
-        /// modal dialogs.
+        /// Runs theAction on the dialog of type T (that theWhich accepts) once it is shown, from
+        /// the message loop of the modal dialogs.
         /// </summary>
-        public static void OnDialog<T>(Action<T> theAction) where T : Form
+        public static void OnDialog<T>(Action<T> theAction, Func<T, bool> theWhich = null) where T : Form
         {
             var aTimer = new System.Windows.Forms.Timer { Interval = 100 };
             aTimer.Tick += (theSender, theArgs) =>
             {
-                T aDialog = Application.OpenForms.OfType<T>().FirstOrDefault(theForm => theForm.Visible);
+                T aDialog = Application.OpenForms.OfType<T>().FirstOrDefault(theForm => theForm.Visible && (theWhich == null || theWhich(theForm)));
                 if (aDialog == null) return;
                 aTimer.Dispose();
                 theAction(aDialog);
             };
             aTimer.Start();
+        }
+
+        /// <summary>
+        /// Answers the next file dialog with theFilename, or cancels it when that is null.
+        /// </summary>
+        public static void ChooseFile(string theFilename)
+        {
+            OnDialog<Form>(theDialog =>
+            {
+                Func<Control, IEnumerable<Control>> aAll = null;
+                aAll = theControl => theControl.Controls.Cast<Control>().SelectMany(theChild => new[] { theChild }.Concat(aAll(theChild)));
+                if (theFilename != null)
+                {
+                    aAll(theDialog).OfType<ComboBox>().First(theBox => theBox.DropDownStyle == ComboBoxStyle.DropDown).Text = theFilename;
+                }
+                string[] aButtons = theFilename == null ? new[] { "Cancel" } : new[] { "Open", "Save" };
+                aAll(theDialog).OfType<Button>().First(theButton => aButtons.Contains(theButton.Text)).PerformClick();
+            }, theForm => theForm.GetType().Name == "DialogForm");
         }
 
         public void Dispose()
