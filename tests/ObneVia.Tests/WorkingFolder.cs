@@ -89,7 +89,14 @@ namespace ObneVia.Tests
                     aAll(theDialog).OfType<ComboBox>().First(theBox => theBox.DropDownStyle == ComboBoxStyle.DropDown).Text = theFilename;
                 }
                 string[] aButtons = theFilename == null ? new[] { "Cancel" } : new[] { "Open", "Save" };
-                aAll(theDialog).OfType<Button>().First(theButton => aButtons.Contains(theButton.Text)).PerformClick();
+                Button aButton = aAll(theDialog).OfType<Button>().First(theChoice => aButtons.Contains(theChoice.Text));
+                if (aButton.Text == "Save" && File.Exists(theFilename))
+                {
+                    // Saving over a file asks first.
+                    OnDialog<Form>(theBox => theBox.Controls.OfType<Button>().First(theChoice => theChoice.Text == "OK").PerformClick(),
+                                   theForm => theForm.GetType().Name == "MessageBoxForm");
+                }
+                aButton.PerformClick();
             }, theForm => theForm.GetType().Name == "DialogForm");
         }
 
