@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 
 
+
 namespace DRADAVAN
     {
     public class HTML_HelpFile

@@ -12,6 +12,9 @@ namespace ObneVia
         public MainForm()
         {
             Initialize();
+            // Mono's fonts are wider than the designer's, so the menu strip is docked to keep Help
+            // in view.
+            MS_MainMenu.Dock = DockStyle.Top;
         }
 
         /// <summary>

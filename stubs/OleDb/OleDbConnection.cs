@@ -115,7 +115,7 @@ namespace System.Data.OleDb
 
         protected override void Dispose(bool theDisposing)
         {
-            Close();
+            if (theDisposing) Close();
             base.Dispose(theDisposing);
         }
 

@@ -54,8 +54,15 @@ namespace QrzServer
                 string aQuery = aContext.Request.RawUrl;
                 byte[] aAnswer = Encoding.UTF8.GetBytes(Answer(aQuery.Substring(aQuery.IndexOf('?') + 1)));
                 aContext.Response.ContentType = "text/xml; charset=utf-8";
-                aContext.Response.OutputStream.Write(aAnswer, 0, aAnswer.Length);
-                aContext.Response.Close();
+                try
+                {
+                    aContext.Response.OutputStream.Write(aAnswer, 0, aAnswer.Length);
+                    aContext.Response.Close();
+                }
+                catch (IOException)
+                {
+                    // The client went away before the answer was written.
+                }
             }
         }
 

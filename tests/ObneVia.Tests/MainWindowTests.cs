@@ -64,7 +64,9 @@ namespace ObneVia.Tests
             }
 
             Assert.EndsWith(" - " + APP.GetApplicationConfigInfo(), m_Form.Text);
-            Assert.Equal(new[] { "&File", "&Edit", "&Tools", "&Help" }, m_Form.MainMenuStrip.Items.Cast<ToolStripItem>().Select(theItem => theItem.Text));
+            m_Form.Show();
+            Assert.Equal(new[] { "&File", "&Edit", "&Tools", "&Help" }, m_Form.MainMenuStrip.Items.Cast<ToolStripItem>()
+                         .Where(theItem => theItem.Placement == ToolStripItemPlacement.Main).Select(theItem => theItem.Text));
             Assert.Single(m_Form.Controls.OfType<StatusStrip>());
         }
 

@@ -16,15 +16,6 @@ namespace ObneVia.Tests
         private const string c_ContactInfo = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<contactinfo>\r\n  <app>N1MM</app>\r\n  <call>K1ABC</call>\r\n"
                                            + "  <ContactInfo><band>3.5</band></ContactInfo>\r\n</contactinfo>\r\n";
 
-        private static int FreePort()
-        {
-            var aListener = new TcpListener(IPAddress.Loopback, 0);
-            aListener.Start();
-            int aPort = ((IPEndPoint)aListener.LocalEndpoint).Port;
-            aListener.Stop();
-            return aPort;
-        }
-
         private static string Take(BlockingCollection<string> theQueue, int theMilliseconds = 5000)
         {
             string aText;
@@ -34,7 +25,7 @@ namespace ObneVia.Tests
         [Fact]
         public void UdpReceiverHandsEveryDatagramToItsRoutineUntilStopped()
         {
-            int aPort = FreePort();
+            int aPort = WorkingFolder.FreePort();
             var aReceived = new BlockingCollection<string>();
             var aReceiver = new UDP_RCVR("127.0.0.1", aPort, theText => aReceived.Add(Thread.CurrentThread.Name + ": " + theText));
             aReceiver.Start();
@@ -61,7 +52,7 @@ namespace ObneVia.Tests
         [Fact]
         public void UdpSenderReachesTheReceiverUntilStopped()
         {
-            int aPort = FreePort();
+            int aPort = WorkingFolder.FreePort();
             using (var aPeer = new UdpClient(new IPEndPoint(IPAddress.Loopback, aPort)))
             {
                 aPeer.Client.ReceiveTimeout = 5000;
@@ -85,7 +76,7 @@ namespace ObneVia.Tests
         [Fact]
         public void TcpServerAndClientExchangeTextAndNotify()
         {
-            int aPort = FreePort();
+            int aPort = WorkingFolder.FreePort();
             var aNotes = new BlockingCollection<string>();
             var aAtServer = new BlockingCollection<string>();
             var aAtClient = new BlockingCollection<string>();
@@ -113,7 +104,7 @@ namespace ObneVia.Tests
             Assert.Contains("server IP_TCP_Active TCP Listen Port Disconnected", aStopped);
             Assert.Contains(aStopped, theNote => theNote.StartsWith("client IP_Inactive"));
 
-            var aLonely = new TCP_Client("127.0.0.1", FreePort(), null);
+            var aLonely = new TCP_Client("127.0.0.1", WorkingFolder.FreePort(), null);
             aLonely.NotifyRoutine = () => aNotes.Add("lonely " + aLonely.IPStatus + " " + aLonely.Message);
             aLonely.Start();
             Assert.StartsWith("lonely IP_Error Server Not Available: ", Take(aNotes));

@@ -39,6 +39,18 @@ namespace ObneVia.Tests
             if (theMakeGlobals) new Globals();
         }
 
+        /// <summary>
+        /// A loopback port that nothing listens on.
+        /// </summary>
+        public static int FreePort()
+        {
+            var aListener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            aListener.Start();
+            int aPort = ((System.Net.IPEndPoint)aListener.LocalEndpoint).Port;
+            aListener.Stop();
+            return aPort;
+        }
+
         public string PathOf(string theName)
         {
             return Path.Combine(m_Folder, theName);

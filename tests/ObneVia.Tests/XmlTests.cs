@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -31,18 +30,9 @@ namespace ObneVia.Tests
             m_Folder.Dispose();
         }
 
-        private static int FreePort()
-        {
-            var aListener = new TcpListener(IPAddress.Loopback, 0);
-            aListener.Start();
-            int aPort = ((IPEndPoint)aListener.LocalEndpoint).Port;
-            aListener.Stop();
-            return aPort;
-        }
-
         private static string StartCallsignDatabase()
         {
-            int aPort = FreePort();
+            int aPort = WorkingFolder.FreePort();
             new QrzServer.QrzServer(aPort, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QrzData.xml")).Start();
             return "http://127.0.0.1:" + aPort + "/xml/current/?";
         }
@@ -166,7 +156,7 @@ namespace ObneVia.Tests
         [Fact]
         public void LoadsDocumentsOverHttpAndFallsBackToTheDomLoader()
         {
-            int aPort = FreePort(), aRequests = 0;
+            int aPort = WorkingFolder.FreePort(), aRequests = 0;
             var aServer = new HttpListener();
             aServer.Prefixes.Add("http://127.0.0.1:" + aPort + "/");
             aServer.Start();
@@ -199,7 +189,7 @@ namespace ObneVia.Tests
                 aDocument = new XmlDocument();
                 Assert.Equal(AppErrorCode.APP_OK, XML.XML_Load(ref aDocument, aBase + "/proxied", aBase + "/"));
                 Assert.Equal("<spots><spot>/proxied</spot></spots>", aDocument.OuterXml);
-                Assert.Equal(AppErrorCode.APP_Error_Exception, XML.XML_Load(ref aDocument, "http://127.0.0.1:" + FreePort() + "/", aBase + "/down/"));
+                Assert.Equal(AppErrorCode.APP_Error_Exception, XML.XML_Load(ref aDocument, "http://127.0.0.1:" + WorkingFolder.FreePort() + "/", aBase + "/down/"));
             }
             finally
             {
