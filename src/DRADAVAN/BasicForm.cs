@@ -73,8 +73,7 @@ namespace DRADAVAN
             {
                 case 0: aError = null; break;
                 case 1: aError = "Browser Not Available, Using Default"; break;
-                case 2: aError = "Help File Not Found"; break;
-                default: aError = "Unknown Help Error"; break;
+                default: aError = "Help File Not Found"; break;
             }
             DisplayStatusError(aError, null);
         }

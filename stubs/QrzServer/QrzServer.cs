@@ -34,7 +34,7 @@ namespace QrzServer
 
         public static void Main(string[] theArguments)
         {
-            int aPort = theArguments.Length > 0 ? int.Parse(theArguments[0]) : 8080;
+            int aPort = int.Parse(theArguments[0]);
             new QrzServer(aPort, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "QrzData.xml")).Start();
             Console.WriteLine("Callsign database stand-in on http://127.0.0.1:{0}/xml/current/?", aPort);
             Thread.Sleep(Timeout.Infinite);

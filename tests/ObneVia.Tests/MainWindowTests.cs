@@ -33,7 +33,7 @@ namespace ObneVia.Tests
 
         private string Status(string theLabel = "SL_Status")
         {
-            return m_Form.Controls.OfType<StatusStrip>().Single().Items[theLabel].Text;
+            return WorkingFolder.Status(m_Form, theLabel);
         }
 
         private static void Raise(object theTarget, Type theType, string theMethod, EventArgs theArgs)

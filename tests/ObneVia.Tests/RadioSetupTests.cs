@@ -37,11 +37,6 @@ namespace ObneVia.Tests
                   .DropDownItems["MI_MainMenu_Tools_Options"].PerformClick();
         }
 
-        private string Status()
-        {
-            return m_Form.Controls.OfType<StatusStrip>().Single().Items["SL_Status"].Text;
-        }
-
         [Fact]
         public void OptionsShowsTheSavedRigAndKeepsTheChoicesOnOK()
         {
@@ -73,7 +68,7 @@ namespace ObneVia.Tests
                 Click(theDialog, "B_OK");
             });
 
-            Assert.Equal("Rig Shack Saved", Status());
+            Assert.Equal("Rig Shack Saved", WorkingFolder.Status(m_Form));
             Assert.Equal("Shack", m_Settings.GetParameter("Options", "Rig"));
             Assert.Equal("IC-7300", m_Settings.GetParameter("RIG_Shack", "RadioType"));
             Assert.Equal(aPort, m_Settings.GetParameter("RIG_Shack", "CAT_Port"));
@@ -87,7 +82,7 @@ namespace ObneVia.Tests
                 Click(theDialog, "B_Cancel");
             });
 
-            Assert.Equal("Radio Setup Not Changed", Status());
+            Assert.Equal("Radio Setup Not Changed", WorkingFolder.Status(m_Form));
             Assert.Equal("IC-7300", m_Settings.GetParameter("RIG_Shack", "RadioType"));
         }
 

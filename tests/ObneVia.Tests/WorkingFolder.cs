@@ -51,6 +51,14 @@ namespace ObneVia.Tests
             return aPort;
         }
 
+        /// <summary>
+        /// The text of a label in the main window's status area.
+        /// </summary>
+        public static string Status(Form theForm, string theLabel = "SL_Status")
+        {
+            return theForm.Controls.OfType<StatusStrip>().Single().Items[theLabel].Text;
+        }
+
         public string PathOf(string theName)
         {
             return Path.Combine(m_Folder, theName);
