@@ -155,8 +155,8 @@ namespace DRADAVAN
         //============================================================
         public void Stop()
         {
-            // Closing the stream first makes the blocked Read in Receive return or throw, so the
-            // thread usually ends before Abort runs.
+            // Closing the stream first makes the blocked Read in Receive throw, and Receive ends
+            // its thread quietly.
             if (m_ClientNetworkStream != null)
                 m_ClientNetworkStream.Close();
             if (m_TcpClient != null)
@@ -202,21 +202,28 @@ namespace DRADAVAN
 
             m_ReceiveBuffer = new byte[c_ReceiveBufferSize];
 
-            while (true)
+            try
             {
-                // Receive message
-                int numberOfBytesRead = m_ClientNetworkStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length);
-                // A read of zero bytes ends the thread, but the status and NotifyRoutine are not
-                // updated, so callers are not told that the server disconnected.
-                if (numberOfBytesRead == 0)
-                    break; // Server closed the connection
-                // Each read is dispatched separately; callers must reassemble messages split
-                // across reads.
-                string message = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, numberOfBytesRead);
+                while (true)
+                {
+                    // Receive message
+                    int numberOfBytesRead = m_ClientNetworkStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length);
+                    // A read of zero bytes ends the thread, but the status and NotifyRoutine are not
+                    // updated, so callers are not told that the server disconnected.
+                    if (numberOfBytesRead == 0)
+                        break; // Server closed the connection
+                    // Each read is dispatched separately; callers must reassemble messages split
+                    // across reads.
+                    string message = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, numberOfBytesRead);
 
-                // Dispatch to Parent
-                if (null != m_ReceiveRoutine)
-                    m_ReceiveRoutine(message);
+                    // Dispatch to Parent
+                    if (null != m_ReceiveRoutine)
+                        m_ReceiveRoutine(message);
+                }
+            }
+            catch (Exception)
+            {
+                // Stop closed the stream under the blocked Read: the thread ends quietly.
             }
         }
 

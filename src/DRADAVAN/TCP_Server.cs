@@ -147,7 +147,7 @@ namespace DRADAVAN
         public int Stop()
         {
             // This throws if Start was never called. Stopping the listener makes a blocked
-            // AcceptTcpClient throw, which ends Listen without a handler.
+            // AcceptTcpClient throw, and Listen ends its thread quietly.
             m_TCP_ServerListener.Stop();
             if (m_ServerListenerThread != null)
                 m_ServerListenerThread.Abort();
@@ -186,39 +186,47 @@ namespace DRADAVAN
             //
             // Listen() waits for connection then reports receved strings until disconnect
             //
-            while (true)
-            {   // Accept a client connection.
+            try
+            {
+                while (true)
+                {   // Accept a client connection.
 
-                // This blocks until a client connects; only one client is served.
-                m_TCP_ServerClient = m_TCP_ServerListener.AcceptTcpClient();
-                m_IP_Status = IP_Status.IP_TCP_Connected;
-                m_Message = string.Format("TCP Listen Port Connected on IP={0}, Port={1}", m_IP_Address, m_Port);
-                NotifyRoutine();
+                    // This blocks until a client connects; only one client is served.
+                    m_TCP_ServerClient = m_TCP_ServerListener.AcceptTcpClient();
+                    m_IP_Status = IP_Status.IP_TCP_Connected;
+                    m_Message = string.Format("TCP Listen Port Connected on IP={0}, Port={1}", m_IP_Address, m_Port);
+                    NotifyRoutine();
 
-                m_TCP_ServerReceiveStream = m_TCP_ServerClient.GetStream();
+                    m_TCP_ServerReceiveStream = m_TCP_ServerClient.GetStream();
 
-                // Report received Strings
-                while ((i = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
-                {   // Monitor data received from the Client
-                    // ASCII turns bytes above 127 into '?', and a multi-byte character split
-                    // across reads is not rejoined.
-                    ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, i);
-                    if (null != m_ReceiveRoutine)
-                        m_ReceiveRoutine(ReceiveString);
-                }
+                    // Report received Strings
+                    while ((i = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
+                    {   // Monitor data received from the Client
+                        // ASCII turns bytes above 127 into '?', and a multi-byte character split
+                        // across reads is not rejoined.
+                        ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, i);
+                        if (null != m_ReceiveRoutine)
+                            m_ReceiveRoutine(ReceiveString);
+                    }
 
-                // Disconnected - Get Ready For New Connection
-                m_IP_Status = IP_Status.IP_TCP_Active;
-                // The listener is stopped after the first client leaves, and the loop breaks, so
-                // the server takes no new connection until Start runs again.
-                m_TCP_ServerClient.Close();
-                m_TCP_ServerListener.Stop();
+                    // Disconnected - Get Ready For New Connection
+                    m_IP_Status = IP_Status.IP_TCP_Active;
+                    // The listener is stopped after the first client leaves, and the loop breaks, so
+                    // the server takes no new connection until Start runs again.
+                    m_TCP_ServerClient.Close();
+                    m_TCP_ServerListener.Stop();
 
-                m_Message = string.Format("TCP Listen Port Disconnected");
-                NotifyRoutine();
-                break;
+                    m_Message = string.Format("TCP Listen Port Disconnected");
+                    NotifyRoutine();
+                    break;
 
-            }//while (true)
+                }//while (true)
+            }
+            catch (Exception)
+            {
+                // Stop closed the listener or the link under the blocked call: the thread ends
+                // quietly.
+            }
 
         }//Listen()
 

@@ -76,6 +76,10 @@ namespace ObneVia.Tests
         [Fact]
         public void TcpServerAndClientExchangeTextAndNotify()
         {
+            // A link thread that dies on Stop ends ObneVia.exe; the test host only reports it here.
+            var aCrashes = new ConcurrentQueue<object>();
+            UnhandledExceptionEventHandler aCrash = (theSender, theArgs) => aCrashes.Enqueue(theArgs.ExceptionObject);
+            AppDomain.CurrentDomain.UnhandledException += aCrash;
             int aPort = WorkingFolder.FreePort();
             var aNotes = new BlockingCollection<string>();
             var aAtServer = new BlockingCollection<string>();
@@ -103,6 +107,19 @@ namespace ObneVia.Tests
             string[] aStopped = { Take(aNotes), Take(aNotes) };
             Assert.Contains("server IP_TCP_Active TCP Listen Port Disconnected", aStopped);
             Assert.Contains(aStopped, theNote => theNote.StartsWith("client IP_Inactive"));
+
+            aServer.Start();
+            Take(aNotes);
+            Take(aNotes);
+            using (new TcpClient("127.0.0.1", aPort))
+            {
+                Assert.StartsWith("server IP_TCP_Connected", Take(aNotes));
+                aServer.Stop();
+                Assert.Equal("server IP_Inactive TCP Listen Port Stopped", Take(aNotes));
+            }
+            Thread.Sleep(500);
+            AppDomain.CurrentDomain.UnhandledException -= aCrash;
+            Assert.Empty(aCrashes);
 
             var aLonely = new TCP_Client("127.0.0.1", WorkingFolder.FreePort(), null);
             aLonely.NotifyRoutine = () => aNotes.Add("lonely " + aLonely.IPStatus + " " + aLonely.Message);
