@@ -901,7 +901,9 @@ namespace DRADAVAN
             theDatabaseError = Schema.SQL_Command(theConnection, theStatementList);
 
 
-            // The local row is accepted without the generated key being written back into it.
+            // The generated key is written back into the row, so the next added row gets the
+            // next number.
+            theDataRow[0] = thePrimaryKeyAutoMax;
             theDataRow.AcceptChanges();
 
             return theDatabaseError;

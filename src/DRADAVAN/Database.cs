@@ -476,7 +476,7 @@ namespace DRADAVAN
             theContents += "[" + f.Name + "]\r\n";
             theContents += "ColNameHeader=True\r\n";
             theContents += "Format=TabDelimited\r\n";
-            // A section is appended only when the file name appears nowhere in Schema.ini.
+            // A section is appended only when Schema.ini has no [name] section for the file.
             // Repeated opens of the same file therefore add a single section.
             if (!File.Exists(AppPath))
             {
@@ -485,7 +485,7 @@ namespace DRADAVAN
             else
             {
                 theResult = File.ReadAllText(AppPath);
-                if (!theResult.Contains(f.Name))
+                if (!theResult.Contains("[" + f.Name + "]"))
                 {
                     File.AppendAllText(AppPath, theContents);
                 }
@@ -501,13 +501,13 @@ namespace DRADAVAN
             if (File.Exists(AppPath))
             {
                 string theText = File.ReadAllText(AppPath);
-                if (theText.Contains(f.Name))
+                if (theText.Contains("[" + f.Name + "]"))
                 {
                     // theStart - 1 is the '[' that opens this file's section, and the search for
                     // the next '[' begins after it. For "[a.txt]...[b.txt]...", removing a.txt
                     // keeps only "[b.txt]...". If there is no later section, everything from the
                     // bracket to the end is dropped.
-                    int theStart = theText.IndexOf(f.Name);
+                    int theStart = theText.IndexOf("[" + f.Name + "]") + 1;
                     int theEnd = theText.IndexOf("[", theStart);
                     if (theEnd < 0)
                     {
@@ -590,6 +590,7 @@ namespace DRADAVAN
                 theCommandBuilder.DataAdapter = theDataAdapter;
                 theDataAdapter = new OleDbDataAdapter(theCommandText, theConnection);
                 theCommandBuilder = new OleDbCommandBuilder(theDataAdapter);
+                theAdapterList.Add(theCommandBuilder);
             }
             return theAdapterList;
         }
@@ -700,19 +701,29 @@ namespace DRADAVAN
             }
             theResult += "\r\n";
 
+            ArrayList theRows = new ArrayList();
+            string[] theRow;
             while (theDataReader.Read())
             {
                 theRowCount += 1;
                 theResult += "[" + theRowCount + "]";
+                theRow = new string[theColumnCount];
                 for (int i = 0; i < theColumnCount; i++)
                 {
-                    theResult += String.Format("\t{0,-25}", theDataReader[i].ToString());
+                    theRow[i] = theDataReader[i].ToString();
+                    theResult += String.Format("\t{0,-25}", theRow[i]);
                 }
+                theRows.Add(theRow);
                 theResult += "\r\n";
             }
             // The total counts only data rows, not the three header lines.
             theResult += "Total Rows:" + theRowCount + "\r\n";
             theDataReader.Close();
+            // The array holds the rows and columns that the query returned, as the report shows them.
+            theStringArray = new string[theRowCount, theColumnCount];
+            for (int j = 0; j < theRowCount; j++)
+                for (int i = 0; i < theColumnCount; i++)
+                    theStringArray[j, i] = ((string[])theRows[j])[i];
             return DatabaseError.OK;
         }
         public static DatabaseError Load_StringArray_from_ConfigFile(ref string[,] theStringArray, string theConfigFileName, string theConfigTableName, StringVector theFieldNameList = null)

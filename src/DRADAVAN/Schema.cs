@@ -173,6 +173,16 @@ namespace DRADAVAN
                 string theConfigFilename)
         {
             DatabaseError rDatabaseError = DatabaseError.OK;
+            DatabaseError theTableError;
+
+            /// One config table for each database table, under the table's name
+            foreach (string theTableName in Database.Get_TableNames(theDatabaseFilename))
+            {
+                theTableError = Capture_DatabaseTableSchema_toConfigFile(ref theResult,
+                    theDatabaseFilename, theTableName, theConfigFilename, theTableName);
+                if (theTableError != DatabaseError.OK)
+                    rDatabaseError = theTableError;
+            }
             return rDatabaseError;
         }
 
@@ -191,9 +201,71 @@ namespace DRADAVAN
                 string theConfigFilename,
                 string theConfigTableName)
         {
-            DatabaseError rDatabaseError = DatabaseError.OK;
-            return rDatabaseError;
+            DatabaseError rDatabaseError;
+            string theOutput = "";
 
+            /// One config row for each field of the table
+            DataTable tbl = new DataTable(theDatabaseTableName);
+            rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theConfigTableName, "");
+            theResult = theResult + theOutput;
+            if (rDatabaseError != DatabaseError.OK)
+                return rDatabaseError;
+
+            ADODB.Connection theADOConnection = new ADODB.Connection();
+            theADOConnection.Open(Database.Create_ConnectionString_OLEDB(theDatabaseFilename), "", "", -1);
+
+            ADOX.Catalog theCatalog = new ADOX.Catalog();
+            theCatalog.ActiveConnection = theADOConnection;
+
+            ADOX.Table theTable = new ADOX.Table();
+            theTable.Name = theDatabaseTableName;
+            ADOX.Column theColumn;
+
+            string theFieldName;
+            string theDataType;
+            string theFldLength;
+
+            try
+            {
+                foreach (DataRow row in tbl.Rows)
+                {
+                    theFieldName = row["FieldName"].ToString();
+                    theDataType = row["DataTypeDB"].ToString();
+                    theFldLength = row["FieldLength"].ToString();
+
+                    theColumn = new ADOX.Column();
+                    theColumn.Name = theFieldName;
+                    theColumn.Type = ADOX_DataType(theDataType);
+                    if (theFldLength.Length > 0 &&
+                        theColumn.Type == ADOX.DataTypeEnum.adVarWChar)
+                        theColumn.DefinedSize = ADOX_FieldLength(theFldLength);
+
+                    // As in Create_DatabaseSchema_ADOX_from_ConfigFile, "Key" in DataTypeDB makes
+                    // the field a primary key and every other field is nullable.
+                    if (theDataType.Contains("Key"))
+                        theTable.Keys.Append(theFieldName,
+                            ADOX.KeyTypeEnum.adKeyPrimary,
+                            theFieldName, "", "");
+                    else
+                        theColumn.Attributes = ADOX.ColumnAttributesEnum.adColNullable;
+
+                    theTable.Columns.Append(theColumn, ADOX.DataTypeEnum.adVarWChar, 0);
+                }
+
+                theCatalog.Tables.Append(theTable);
+
+                foreach (DataRow row in tbl.Rows)
+                    theTable.Columns[row["FieldName"].ToString()].Properties["Description"].Value = row["Description"].ToString();
+            }
+            catch (Exception ex)
+            {
+                rDatabaseError = DatabaseError.ExceptionOccurred;
+                theResult = theResult + string.Format("Error: {0}, Exception: {1}\r\n",
+                    rDatabaseError.ToString(), ex.Message);
+            }
+
+            theCatalog.ActiveConnection.Close();
+            return rDatabaseError;
         }
 
         /// <summary>
@@ -209,7 +281,81 @@ namespace DRADAVAN
                 string theConfigFilename,
                 string theConfigTableName)
         {
-            DatabaseError rDatabaseError = DatabaseError.OK;
+            DatabaseError rDatabaseError;
+            string theOutput = "";
+
+            /// The fields of the table, in table order
+            DataTable tbl = new DataTable(theDatabaseTableName);
+            rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theDatabaseFilename, theDatabaseTableName, "");
+            theResult = theResult + theOutput;
+            if (rDatabaseError != DatabaseError.OK)
+                return rDatabaseError;
+
+            /// A new config table, in a config file made when missing
+            if (!File.Exists(theConfigFilename))
+                Create_EmptyDatabase(ref theResult, theConfigFilename);
+
+            OleDbConnection theConnection = new OleDbConnection();
+            Database.Open_Connection_OLEDB(theConnection, theConfigFilename);
+
+            SQL_Command(theConnection, string.Format("DROP TABLE {0}", theConfigTableName));
+            rDatabaseError = SQL_Command(theConnection, string.Format(
+                "CREATE TABLE {0} (FieldName Text(64), DataTypeDB Text(32), FieldLength Text(8), Description Memo)",
+                theConfigTableName));
+            if (rDatabaseError != DatabaseError.OK)
+            {
+                theResult = theResult + string.Format("Config Table [{0}] Not Created\r\n", theConfigTableName);
+                Database.Close_Connection_OLEDB(theConnection);
+                return rDatabaseError;
+            }
+
+            /// Type, length and description of each field from the ADOX catalog
+            ADODB.Connection theADOConnection = new ADODB.Connection();
+            theADOConnection.Open(Database.Create_ConnectionString_OLEDB(theDatabaseFilename), "", "", -1);
+
+            ADOX.Catalog theCatalog = new ADOX.Catalog();
+            theCatalog.ActiveConnection = theADOConnection;
+
+            ADOX.Table theTable = theCatalog.Tables[theDatabaseTableName];
+            ADOX.Column theColumn;
+            OleDbCommand theCommand;
+
+            string theDataType;
+            string theFldLength;
+
+            foreach (DataColumn col in tbl.Columns)
+            {
+                theColumn = theTable.Columns[col.ColumnName];
+                switch (theColumn.Type)
+                {
+                    case ADOX.DataTypeEnum.adLongVarWChar: theDataType = "Memo"; break;
+                    case ADOX.DataTypeEnum.adInteger: theDataType = "Long"; break;
+                    case ADOX.DataTypeEnum.adDouble: theDataType = "Double"; break;
+                    case ADOX.DataTypeEnum.adDate: theDataType = "DateTime"; break;
+                    default: theDataType = "Text"; break;
+                }
+
+                theFldLength = "";
+                if (theColumn.Type == ADOX.DataTypeEnum.adVarWChar)
+                    theFldLength = theColumn.DefinedSize.ToString();
+
+                // In the config file only a key field is not nullable, as
+                // Create_DatabaseSchema_ADOX_from_ConfigFile creates it.
+                if ((theColumn.Attributes & ADOX.ColumnAttributesEnum.adColNullable) == 0)
+                    theDataType = theDataType + " Key";
+
+                theCommand = new OleDbCommand(string.Format(
+                    "INSERT INTO {0} (FieldName, DataTypeDB, FieldLength, Description) VALUES (?, ?, ?, ?)",
+                    theConfigTableName), theConnection);
+                theCommand.Parameters.AddWithValue("FieldName", col.ColumnName);
+                theCommand.Parameters.AddWithValue("DataTypeDB", theDataType);
+                theCommand.Parameters.AddWithValue("FieldLength", theFldLength);
+                theCommand.Parameters.AddWithValue("Description", Convert.ToString(theColumn.Properties["Description"].Value));
+                theCommand.ExecuteNonQuery();
+            }
+
+            theCatalog.ActiveConnection.Close();
+            Database.Close_Connection_OLEDB(theConnection);
             return rDatabaseError;
         }
 

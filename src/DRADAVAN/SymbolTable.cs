@@ -54,10 +54,10 @@ namespace DRADAVAN
         /// <param name="theKeyFieldNumber">The index number of a field within the table read from the config file.</param>
         public SymbolTable(string theConfigFilename, string theConfigTableName, int theKeyFieldNumber)
         {
+            m_Symbols = new DataTable();		// Create the prime data object.
+
             // Load the previous queries.
             string aError = "";
-            // m_Symbols is never created in this constructor, so Load_DataTable receives a null
-            // reference to fill.
             Adapter.Load_DataTable(ref aError, ref m_Symbols, theConfigFilename, theConfigTableName, "");
 
             // Now create Symbol Table from recordset.
@@ -74,8 +74,8 @@ namespace DRADAVAN
         /// <param name="theKeyFieldName">The name of a field within the table; if not specified, the first field in the table is used.</param>
         public SymbolTable(ref DataTable theDataTable, string theKeyFieldName = "")
         {
-            // These two constructors index the caller's table and leave m_Symbols null, so AddRow,
-            // AddColumn, Remove and ToString need Symbols to be set first.
+            // These two constructors index the caller's table, which becomes the prime data object.
+            m_Symbols = theDataTable;
             CreateSymbolTable(ref theDataTable, theKeyFieldName);
         }
 
@@ -88,6 +88,7 @@ namespace DRADAVAN
         /// <param name="theKeyFieldIndex">An integer index number of a field ordinal within the table; this will be the key for the dictionary.</param>
         public SymbolTable(ref DataTable theDataTable, int theKeyFieldIndex)
         {
+            m_Symbols = theDataTable;
             CreateSymbolTable(ref theDataTable, theKeyFieldIndex);
         }
         /// <summary>This method takes a DataTable object and creates a dictionary given a key field name.</summary>
@@ -156,7 +157,7 @@ namespace DRADAVAN
         /// <summary>
         /// Method for adding a new row to the table.
         /// This function takes a variable number of arguments.
-        /// It updates the DataRow object and, when no key is given, the Dictionary object.
+        /// It updates the DataRow object and the Dictionary object; with no key given, the first argument is the key.
         /// If the destination table has fewer columns than arguments, then the extra arguments are ignored.
         /// If there are more columns than arguments, new columns are blank filled.
         /// </summary>
@@ -188,11 +189,11 @@ namespace DRADAVAN
 
             if (theKey.Length <= 0)
             {
-                // The dictionary gets an entry only when theKey is empty; a non-empty theKey adds
-                // the row to the table without indexing it.
+                // An empty theKey falls back to the first argument; with that empty too, the row
+                // stays unindexed.
                 if (theArgumentList[0].Length > 0) AddRow(theArgumentList[0], aRow);		// use the first element in the array as a key
-                else AddRow(theKey, aRow);				// use the provided key
             }
+            else AddRow(theKey, aRow);				// use the provided key
         }
 
         /// <summary>Clears the contents of any dictionary and recreates an empty table schema.</summary>

@@ -1,8 +1,8 @@
 // Stand-in for the ADOX catalog (COM) that Schema creates databases and tables with, over the
 // same SQLite files as stubs/OleDb: Create makes the file, Tables.Append creates the table with
-// its columns, types, sizes and primary key, Tables[name] and Columns[name] reflect the file and
-// throw for what is not there, and a column's "Description" property is kept in the table
-// MSysDescriptions.
+// its columns, types, sizes and primary key, Tables[name] and Columns[name] reflect the file (a
+// primary key column is not nullable, as in Jet) and throw for what is not there, and a column's
+// "Description" property is kept in the table MSysDescriptions.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -163,7 +163,7 @@ namespace ADOX
 
         private Column FromFile(string theName)
         {
-            using (SqliteCommand aCommand = new SqliteCommand("SELECT name, type, \"notnull\" FROM pragma_table_info(?) WHERE name = ? COLLATE NOCASE", m_Table.m_Catalog.ActiveConnection.Sqlite))
+            using (SqliteCommand aCommand = new SqliteCommand("SELECT name, type, \"notnull\", pk FROM pragma_table_info(?) WHERE name = ? COLLATE NOCASE", m_Table.m_Catalog.ActiveConnection.Sqlite))
             {
                 aCommand.Parameters.Add(new SqliteParameter { Value = m_Table.Name });
                 aCommand.Parameters.Add(new SqliteParameter { Value = theName });
@@ -180,7 +180,7 @@ namespace ADOX
                                  : aType.StartsWith("DATE") ? DataTypeEnum.adDate
                                  : DataTypeEnum.adVarWChar;
                     aColumn.DefinedSize = aSize.Success ? int.Parse(aSize.Groups[1].Value) : 0;
-                    aColumn.Attributes = Convert.ToInt64(aReader[2]) == 0 ? ColumnAttributesEnum.adColNullable : 0;
+                    aColumn.Attributes = Convert.ToInt64(aReader[2]) == 0 && Convert.ToInt64(aReader[3]) == 0 ? ColumnAttributesEnum.adColNullable : 0;
                     return aColumn;
                 }
             }

@@ -1,7 +1,8 @@
 // Stand-in for the Jet/ACE OLE DB providers (see OleDbConnection.cs): a command runs the Jet SQL
-// that DRADAVAN sends on SQLite. #date# literals (written in the current culture) become SQLite
-// date text, "?" parameters bind in order whatever their names, [file.csv] names the text table
-// file#csv, and "CREATE TABLE name" with no column list makes a table that the following
+// that DRADAVAN sends on SQLite. #date# literals (written in the current culture), and text that
+// an INSERT or UPDATE writes into a Date/Time column, become SQLite date text, "?" parameters
+// bind in order whatever their names, [file.csv] names the text table file#csv, and
+// "CREATE TABLE name" with no column list makes a table that the following
 // "ALTER TABLE name ADD ..." statements fill.
 using System.Data.Common;
 using System.Globalization;
@@ -113,6 +114,10 @@ namespace System.Data.OleDb
                 aResult = aCommand.ExecuteNonQuery();
             }
 
+            // Jet stores text written into a Date/Time column as the date it names.
+            Match aWrite = Regex.Match(CommandText, @"^\s*(?:INSERT\s+INTO|UPDATE)\s+(\[[^\]]+\]|[^\s(;]+)", RegexOptions.IgnoreCase);
+            if (aWrite.Success) StoreDates(aWrite.Groups[1].Value.Trim('[', ']'));
+
             // After the first column is added, the placeholder of an empty table goes.
             Match aAlter = Regex.Match(CommandText, @"^\s*ALTER\s+TABLE\s+(\[[^\]]+\]|\S+)\s+ADD\s", RegexOptions.IgnoreCase);
             if (aAlter.Success)
@@ -128,6 +133,42 @@ namespace System.Data.OleDb
                 }
             }
             return aResult;
+        }
+
+        /// <summary>
+        /// Turns the culture's date text in the table's Date/Time columns into SQLite date text.
+        /// </summary>
+        private void StoreDates(string theTable)
+        {
+            var aColumns = new System.Collections.Generic.List<string>();
+            using (SqliteCommand aInfo = new SqliteCommand("SELECT name FROM pragma_table_info(?) WHERE type LIKE 'DATE%'", m_Connection.Sqlite))
+            {
+                aInfo.Parameters.Add(new SqliteParameter { Value = theTable });
+                using (SqliteDataReader aReader = aInfo.ExecuteReader())
+                    while (aReader.Read()) aColumns.Add(aReader.GetString(0));
+            }
+            foreach (string aColumn in aColumns)
+            {
+                var aDates = new System.Collections.Generic.Dictionary<long, string>();
+                string aSelect = string.Format("SELECT rowid, CAST([{0}] AS TEXT) FROM [{1}] WHERE typeof([{0}]) = 'text' AND [{0}] NOT GLOB '[0-9][0-9][0-9][0-9]-*'", aColumn, theTable);
+                using (SqliteCommand aText = new SqliteCommand(aSelect, m_Connection.Sqlite))
+                using (SqliteDataReader aReader = aText.ExecuteReader())
+                {
+                    DateTime aDate;
+                    while (aReader.Read())
+                        if (DateTime.TryParse(aReader.GetString(1), CultureInfo.CurrentCulture, DateTimeStyles.None, out aDate))
+                            aDates[aReader.GetInt64(0)] = aDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                }
+                foreach (var aDate in aDates)
+                {
+                    using (SqliteCommand aStore = new SqliteCommand(string.Format("UPDATE [{1}] SET [{0}] = ? WHERE rowid = ?", aColumn, theTable), m_Connection.Sqlite))
+                    {
+                        aStore.Parameters.Add(new SqliteParameter { Value = aDate.Value });
+                        aStore.Parameters.Add(new SqliteParameter { Value = aDate.Key });
+                        aStore.ExecuteNonQuery();
+                    }
+                }
+            }
         }
 
         /// <summary>

@@ -82,6 +82,11 @@ namespace ObneVia.Tests
                 aResult = "";
                 Assert.Equal(DatabaseError.OK, Database.Load_StringArray_from_DatabaseTable(ref aResult, ref aArray, aConnection, "SELECT * FROM Bands"));
                 Assert.Contains("[2]\t40m                      \tSSB,FT8                  \r\nTotal Rows:2\r\n", aResult);
+                Assert.Equal(new[,] { { "20m", "CW, SSB" }, { "40m", "SSB,FT8" } }, aArray);
+
+                ArrayList aBuilders = Database.Create_CommandBuilderList(aConnection, null, Database.Get_TableNames(aConnection));
+                Assert.Equal(new[] { "Select * from Bands", "Select * from Stations" },
+                             aBuilders.Cast<OleDbCommandBuilder>().Select(theBuilder => theBuilder.DataAdapter.SelectCommand.CommandText));
 
                 aResult = "";
                 Assert.Equal(DatabaseError.OK, Database.List_MetaSchemaTables(ref aResult, aConnection));
@@ -123,11 +128,15 @@ namespace ObneVia.Tests
             Assert.Equal(DatabaseError.OK, Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aCsv));
             Assert.Equal("Net\tDay", aDataSet.Tables["nets#txt"].Columns[0].ColumnName);
 
+            string aSection = "]\r\nColNameHeader=True\r\nFormat=TabDelimited\r\n", aCwNets = m_Folder.PathOf("text/cwnets.txt");
+            Database.Create_Schema_INI_File(aCwNets);
             Database.Create_Schema_INI_File(aTxt);
-            Assert.Equal("[nets.txt]\r\nColNameHeader=True\r\nFormat=TabDelimited\r\n", File.ReadAllText(m_Folder.PathOf("text/Schema.ini")));
+            Assert.Equal("[cwnets.txt" + aSection + "[nets.txt" + aSection, File.ReadAllText(m_Folder.PathOf("text/Schema.ini")));
             Assert.Equal(DatabaseError.OK, Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aCsv));
             Assert.Equal("Monday", aDataSet.Tables["nets#txt"].Rows[0]["Day"]);
             Database.Remove_Schema_INI_File(aTxt);
+            Assert.Equal("[cwnets.txt" + aSection, File.ReadAllText(m_Folder.PathOf("text/Schema.ini")));
+            Database.Remove_Schema_INI_File(aCwNets);
             Assert.False(File.Exists(m_Folder.PathOf("text/Schema.ini")));
 
             DataTable aTable = null;
@@ -214,6 +223,30 @@ namespace ObneVia.Tests
             }
             Assert.Equal("FN42", Adapter.Get_Value_From_Database(aSettings, "Settings", "DBKey", "Grid", "DBValue"));
             Assert.Equal("20m", Adapter.Get_Value_From_Database(aSettings, "Settings", "DBKey", "Band", "DBValue"));
+        }
+
+        [Fact]
+        public void SavesAddedRowsWithNewKeysAndDatesAsDates()
+        {
+            string aFile = MakeDatabase("Log.mdb",
+                "CREATE TABLE Log (ID LONG PRIMARY KEY, Callsign TEXT(20), TimeOn DATETIME)",
+                "INSERT INTO Log VALUES (3, 'W1AW', #" + new DateTime(2026, 12, 1, 10, 0, 0) + "#)",
+                "INSERT INTO Log VALUES (7, 'K1ABC', NULL)"), aResult = "";
+            DataSet aDataSet = null;
+            Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aFile);
+            DataTable aLog = aDataSet.Tables["Log"];
+            aLog.PrimaryKey = new[] { aLog.Columns["ID"] };
+            aLog.Rows[0]["Callsign"] = "W1AW/P";
+            aLog.Rows.Add(0, "N0CALL", new DateTime(2026, 12, 3, 8, 0, 0));
+            aLog.Rows.Add(-1, "K2OPS");
+            Assert.Equal(DatabaseError.OK, Adapter.Save_DataSet_to_Database(ref aResult, ref aDataSet, aFile));
+
+            DataTable aSaved = null;
+            Assert.Equal(DatabaseError.OK, Adapter.Load_DataTable(ref aResult, ref aSaved, aFile, "Log", "SELECT ID, Callsign FROM Log ORDER BY ID"));
+            Assert.Equal(new[] { "3 W1AW/P", "7 K1ABC", "8 N0CALL", "9 K2OPS" }, aSaved.Rows.Cast<DataRow>().Select(theRow => string.Join(" ", theRow.ItemArray)));
+            Assert.Equal(DatabaseError.OK, Adapter.Load_DataTable(ref aResult, ref aSaved, aFile, "Log",
+                                                                  "SELECT * FROM Log WHERE TimeOn >= #" + new DateTime(2026, 12, 1) + "# ORDER BY ID"));
+            Assert.Equal(new object[] { new DateTime(2026, 12, 1, 10, 0, 0), new DateTime(2026, 12, 3, 8, 0, 0) }, aSaved.Rows.Cast<DataRow>().Select(theRow => theRow["TimeOn"]));
         }
 
         private string MakeConfig()
@@ -305,6 +338,30 @@ namespace ObneVia.Tests
             Assert.Equal(new[] { "Call", "Band" }, aLog.Columns.Cast<DataColumn>().Select(theColumn => theColumn.ColumnName));
         }
         [Fact]
+        public void CapturesADatabaseSchemaToAConfigFileAndCreatesTablesFromIt()
+        {
+            string aConfig = MakeConfig(), aAdox = m_Folder.PathOf("Adox.accdb"), aCopy = m_Folder.PathOf("Copy.accdb"), aResult = "";
+            string aCaptured = m_Folder.PathOf("Captured.xlsx"), aRecaptured = m_Folder.PathOf("Recaptured.xlsx");
+            Schema.Create_DatabaseSchema_ADOX_from_ConfigFile(ref aResult, aAdox, aConfig);
+            Assert.Equal(DatabaseError.OK, Schema.Capture_DatabaseSchema_toConfigFile(ref aResult, aAdox, aCaptured));
+            Assert.Equal(DatabaseError.OK, Schema.Create_DatabaseSchema_ADOX_from_ConfigFile(ref aResult, aCopy, aCaptured));
+            Assert.Equal(DatabaseError.OK, Schema.Create_DatabaseTableSchema_from_ConfigFile(ref aResult, aCopy, "Log", aCaptured, "Contacts"));
+            Assert.Equal(DatabaseError.OK, Schema.Capture_DatabaseSchema_toConfigFile(ref aResult, aCopy, aRecaptured));
+            Assert.Equal("", aResult);
+            Assert.Equal(new[] { "Bands", "Contacts", "Log" }, Database.Get_TableNames(aRecaptured).Cast<string>());
+
+            string[,] aExpected = null, aActual = null;
+            foreach (var aTables in new[] { new[] { "[Contacts$]", "Contacts" }, new[] { "[Bands$]", "Bands" }, new[] { "[Contacts$]", "Log" } })
+            {
+                Database.Load_StringArray_from_ConfigFile(ref aExpected, aConfig, aTables[0]);
+                Database.Load_StringArray_from_ConfigFile(ref aActual, aRecaptured, aTables[1]);
+                Assert.Equal(aExpected, aActual);
+            }
+            Assert.Equal(DatabaseError.DataSetError, Schema.Create_DatabaseTableSchema_from_ConfigFile(ref aResult, aCopy, "Log2", aCaptured, "Missing"));
+            Assert.Equal(DatabaseError.DataSetError, Schema.Capture_DatabaseTableSchema_toConfigFile(ref aResult, aCopy, "Missing", aCaptured, "Missing"));
+        }
+
+        [Fact]
         public void SymbolTablesFromAConfigTableAndFromADataTable()
         {
             var aStations = new SymbolTable(MakeStationLog(), "Stations", "Callsign");
@@ -320,6 +377,7 @@ namespace ObneVia.Tests
 
             var aNumbered = new SymbolTable(m_Folder.PathOf("Stations.mdb"), "Stations", 0);
             Assert.Equal("DL9ZZZ", aNumbered["3"]["Callsign"]);
+            Assert.Empty(new SymbolTable(m_Folder.PathOf("Stations.mdb"), "Missing", 0).Keys);
 
             var aTable = new DataTable();
             aTable.Columns.Add("Call");
@@ -330,10 +388,15 @@ namespace ObneVia.Tests
             var aSymbols = new SymbolTable(ref aTable, "Call");
             Assert.Equal(new[] { "W1AW" }, aSymbols.Keys.Cast<string>());
             Assert.Equal("Hiram", aSymbols["W1AW"]["Name"]);
-            aSymbols.Symbols = aTable;
             aSymbols.AddRow("", "K1ABC", "Alice");
+            aSymbols.AddRow("Bob", "N0CALL", "Bob");
             Assert.Equal("Alice", aSymbols["K1ABC"]["Name"]);
-            Assert.Equal(new[] { "K1ABC", "W1AW" }, new SymbolTable(ref aTable, 0).Keys.Cast<string>().OrderBy(theKey => theKey));
+            Assert.Equal("N0CALL", aSymbols["Bob"]["Call"]);
+            Assert.Equal(new[] { "Bob", "K1ABC", "W1AW" }, aSymbols.Keys.Cast<string>().OrderBy(theKey => theKey));
+            Assert.Contains("Bob   |N0CALL |Bob    |\r\n", aSymbols.ToString());
+            var aNumberedTable = new SymbolTable(ref aTable, 0);
+            aNumberedTable.Remove("W1AW");
+            Assert.Equal(new[] { "K1ABC", "N0CALL" }, aNumberedTable.Keys.Cast<string>().OrderBy(theKey => theKey));
             Assert.Equal("Symbol Table Has NO Schema\r\n***** END OF TABLE *****\r\n\r\n", new SymbolTable().ToString());
         }
 
