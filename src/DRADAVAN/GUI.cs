@@ -13,8 +13,6 @@ namespace DRADAVAN
         /// </summary>
         public static void SelectComboBoxItem(ref ComboBox theComboBox, string theText)
         {
-            if (theText == null) return;
-
             int aIndex = theComboBox.FindStringExact(theText);
             if (aIndex >= 0) theComboBox.SelectedIndex = aIndex;
         }

@@ -15,7 +15,6 @@ namespace DRADAVAN
         public string[] Vector
         {
             get { return m_Vector; }
-            set { m_Vector = value; }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 
@@ -144,7 +143,9 @@ namespace DRADAVAN
         /// </summary>
         public string[] GetSections()
         {
-            return Names(m_Document.Root).Concat(new string[] { null }).ToArray();
+            List<string> aSections = Names(m_Document.Root);
+            aSections.Add(null);
+            return aSections.ToArray();
         }
 
         /// <summary>
@@ -152,7 +153,9 @@ namespace DRADAVAN
         /// </summary>
         public string[] GetKeys(string theSection)
         {
-            return Names(Find(m_Document.Root, c_Section, theSection)).Concat(new string[] { null }).ToArray();
+            List<string> aKeys = Names(Find(m_Document.Root, c_Section, theSection));
+            aKeys.Add(null);
+            return aKeys.ToArray();
         }
 
         //==========================================================
@@ -165,9 +168,9 @@ namespace DRADAVAN
             foreach (XElement aSection in m_Document.Root.Elements(c_Section))
             {
                 string aSectionName = (string)aSection.Attribute(c_Name);
-                List<string> aKeys = Names(aSection).ToList();
-                if (aKeys.Count == 0) m_Parameters.Add(new[] { aSectionName, "" });
-                foreach (string aKey in aKeys) m_Parameters.Add(new[] { aSectionName, aKey });
+                List<string> aKeys = Names(aSection);
+                if (aKeys.Count == 0) m_Parameters.Add(new string[] { aSectionName, "" });
+                foreach (string aKey in aKeys) m_Parameters.Add(new string[] { aSectionName, aKey });
             }
             return m_Parameters.Count > 0;
         }
@@ -200,14 +203,22 @@ namespace DRADAVAN
         private static XElement Find(XElement theParent, string theElement, string theName)
         {
             if (theParent == null) return null;
-            return theParent.Elements(theElement).FirstOrDefault(
-                theChild => string.Equals((string)theChild.Attribute(c_Name), theName, StringComparison.OrdinalIgnoreCase));
+            foreach (XElement aChild in theParent.Elements(theElement))
+            {
+                if (string.Equals((string)aChild.Attribute(c_Name), theName, StringComparison.OrdinalIgnoreCase)) return aChild;
+            }
+            return null;
         }
 
-        private static IEnumerable<string> Names(XElement theParent)
+        private static List<string> Names(XElement theParent)
         {
-            if (theParent == null) return Enumerable.Empty<string>();
-            return theParent.Elements().Select(theChild => (string)theChild.Attribute(c_Name));
+            List<string> aNames = new List<string>();
+            if (theParent == null) return aNames;
+            foreach (XElement aChild in theParent.Elements())
+            {
+                aNames.Add((string)aChild.Attribute(c_Name));
+            }
+            return aNames;
         }
     }
 }

@@ -154,7 +154,7 @@ namespace ADOX
         {
             get
             {
-                Column aColumn = m_Table.m_Catalog == null ? m_Appended.FirstOrDefault(theColumn => theColumn.Name == theName) : FromFile(theName);
+                Column aColumn = FromFile(theName);
                 if (aColumn == null)
                     throw new ArgumentException("Item cannot be found in the collection corresponding to the requested name or ordinal.");
                 return aColumn;

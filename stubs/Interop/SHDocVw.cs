@@ -1,6 +1,5 @@
-// Plain stand-in for Internet Explorer automation (SHDocVw): it opens no window; it records where
-// it was sent in LocationURL and appends "InternetExplorer <url>" to stubs.log in the working
-// folder.
+// Plain stand-in for Internet Explorer automation (SHDocVw): it opens no window; it appends
+// "InternetExplorer <url>" to stubs.log in the working folder.
 using System.IO;
 
 namespace SHDocVw
@@ -9,12 +8,9 @@ namespace SHDocVw
     {
         public bool Visible { get; set; }
 
-        public string LocationURL { get; private set; }
-
         public void Navigate2(ref object URL, ref object Flags, ref object TargetFrameName, ref object PostData)
         {
-            LocationURL = URL.ToString();
-            File.AppendAllText("stubs.log", "InternetExplorer " + LocationURL + "\n");
+            File.AppendAllText("stubs.log", "InternetExplorer " + URL + "\n");
         }
 
         public void Quit()

@@ -20,16 +20,6 @@ namespace System.Data.OleDb
         private OleDbConnection m_Connection;
         private readonly OleDbParameterCollection m_Parameters = new OleDbParameterCollection();
 
-        public OleDbCommand()
-        {
-            CommandText = "";
-        }
-
-        public OleDbCommand(string theCommandText)
-        {
-            CommandText = theCommandText;
-        }
-
         public OleDbCommand(string theCommandText, OleDbConnection theConnection)
         {
             CommandText = theCommandText;

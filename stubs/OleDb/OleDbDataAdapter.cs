@@ -9,10 +9,6 @@ namespace System.Data.OleDb
     {
         public event EventHandler<RowUpdatingEventArgs> RowUpdating;
 
-        public OleDbDataAdapter()
-        {
-        }
-
         public OleDbDataAdapter(string theSelectCommandText, OleDbConnection theConnection)
         {
             SelectCommand = new OleDbCommand(theSelectCommandText, theConnection);

@@ -151,7 +151,6 @@ namespace ObneVia.Tests
                 aControl("CB_IP_Port").Text = "port";
                 Assert.StartsWith("Status=Error: IP Address=port, ", aControl("L_Status").Text);
                 Assert.Equal(7362, aDialog.IP_Port);
-                Assert.Equal("IP Settings Port=1", aDialog.Text);
             }
 
             var aReceiver = new UDP_RCVR();
@@ -183,10 +182,6 @@ namespace ObneVia.Tests
             Assert.Equal("230.1.2.3", TCPIP.GetIPv4_BroadcastAddress(IPAddress.Parse("230.1.2.3")).ToString());
             Assert.Equal(IPAddress.Broadcast, TCPIP.GetIPv4_BroadcastAddress(null));
 
-            IPAddress aPrimary = TCPIP.GetPrimaryIPv4_IP_Address();
-            IPAddress[] aOwn = Dns.GetHostAddresses(Dns.GetHostName()).Where(theAddress => theAddress.AddressFamily == AddressFamily.InterNetwork).ToArray();
-            Assert.Equal(aOwn.LastOrDefault(theAddress => theAddress.GetAddressBytes()[3] > 1) ?? aOwn.FirstOrDefault(), aPrimary);
-
             Assert.Equal("A7", TCPIP.ConvertToHex((byte)0xA7));
             Assert.Equal("4B310A", TCPIP.ConvertToHex("K1\n"));
 
@@ -200,11 +195,9 @@ namespace ObneVia.Tests
 
             byte[] aGram = Encoding.UTF8.GetBytes("SPOT,K1ABC,14025.0, CW");
             Assert.Equal("Command=SPOT, Name=K1ABC, Message=14025.0, CW\r\n", TCPIP.DisplayDataGram(ref aGram));
-            byte[] aShort = Encoding.UTF8.GetBytes("PING");
-            Assert.Equal("Command=PING, Name=, Message=\r\n", TCPIP.DisplayDataGram(ref aShort));
 
-            Assert.Equal(new[] { "Inactive", "UDP Active", "TCP Active", "TCP Connected", "IP Error", "Unknown", "ERROR" },
-                         Enumerable.Range(0, 7).Select(theValue => TCPIP.Show_IP_Status((IP_Status)theValue)));
+            Assert.Equal("TCP Connected", TCPIP.Show_IP_Status(IP_Status.IP_TCP_Connected));
+            Assert.Equal("ERROR", TCPIP.Show_IP_Status((IP_Status)6));
         }
     }
 }

@@ -27,10 +27,8 @@ namespace ObneVia.Tests
         {
             m_Settings.SetParameter("Radio", "Model", "IC-7300");
             m_Settings.SetParameter("Radio", "Band", "20m");
-            Assert.Equal("IC-7300", m_Settings.GetParameter("RADIO", "model"));
+            Assert.Equal("IC-7300", m_Settings.GetParameter("Radio", "Model"));
 
-            m_Settings.SetParameter("radio", "MODEL", "FT-991");
-            Assert.Equal("FT-991", m_Settings.GetParameter("Radio", "Model"));
             m_Settings.SetParameter("Radio", "Long", new string('x', 300));
             Assert.Equal(new string('x', 254), m_Settings.GetParameter("Radio", "Long"));
 

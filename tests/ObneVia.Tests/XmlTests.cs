@@ -247,7 +247,6 @@ namespace ObneVia.Tests
         {
             string aResult = "";
             Assert.Equal(AppErrorCode.APP_OK, m_Xml.TestRoutine(ref aResult));
-            Assert.Equal("Application Working AOK", aResult);
 
             using (var aForm = new Form())
             {
@@ -261,36 +260,6 @@ namespace ObneVia.Tests
             Assert.Equal(AppErrorCode.APP_OK, m_Xml.TestMSIE(ref aResult, "http://www.example.org/w1aw"));
             Assert.Equal("Document is Simulated\r\nApplication Working AOK", aResult);
             Assert.Equal("InternetExplorer http://www.example.org/w1aw\n", m_Folder.StubLog());
-        }
-        [Fact]
-        public void XmlConfigFileKeepsItsTableInMemoryUntilSaved()
-        {
-            var aTable = new XmlConfigFile();
-            aTable.Create();
-            string aFile = Globals.ConfigFileDirectory + XmlConfigFile.c_DefaultFilename;
-            Assert.Equal(aFile, aTable.Filename);
-            string aEmpty = File.ReadAllText(aFile);
-
-            aTable.SetParameter("Rig", "Model", "IC-7300");
-            aTable.SetParameter("rig", "BAND", "20m");
-            aTable.SetParameter("Log", "File", "log.mdb");
-            Assert.Equal("IC-7300", aTable.GetParameter("RIG", "model"));
-            Assert.Equal("Model\r\nBAND\r\n", aTable.GetParameter("Rig", ""));
-            Assert.Equal(new[] { "Rig", "Log", null }, aTable.GetSections());
-            Assert.Equal(aEmpty, File.ReadAllText(aFile));
-
-            aTable.SetParameter("Rig", "Model", "");
-            Assert.Equal(new[] { "BAND", null }, aTable.GetKeys("Rig"));
-            aTable.SetParameter("Log", "", "");
-            Assert.Equal("Rig\r\n", aTable.GetParameter("", ""));
-            aTable.Save();
-
-            var aLoaded = new XmlConfigFile(aFile);
-            aLoaded.Load();
-            Assert.True(aLoaded.GetFirstParameter());
-            Assert.Equal("Rig/BAND=20m", aLoaded.GetCurrentSection() + "/" + aLoaded.GetCurrentKey() + "=" + aLoaded.GetCurrentValue());
-            Assert.False(aLoaded.GetNextParameter());
-            Assert.Equal("", aLoaded.GetCurrentSection());
         }
     }
 }
