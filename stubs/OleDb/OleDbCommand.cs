@@ -4,6 +4,7 @@
 // bind in order whatever their names, [file.csv] names the text table file#csv, and
 // "CREATE TABLE name" with no column list makes a table that the following
 // "ALTER TABLE name ADD ..." statements fill.
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Globalization;
 using System.Text;
@@ -130,7 +131,7 @@ namespace System.Data.OleDb
         /// </summary>
         private void StoreDates(string theTable)
         {
-            var aColumns = new System.Collections.Generic.List<string>();
+            var aColumns = new List<string>();
             using (SqliteCommand aInfo = new SqliteCommand("SELECT name FROM pragma_table_info(?) WHERE type LIKE 'DATE%'", m_Connection.Sqlite))
             {
                 aInfo.Parameters.Add(new SqliteParameter { Value = theTable });
@@ -139,8 +140,8 @@ namespace System.Data.OleDb
             }
             foreach (string aColumn in aColumns)
             {
-                var aDates = new System.Collections.Generic.Dictionary<long, string>();
-                string aSelect = string.Format("SELECT rowid, CAST([{0}] AS TEXT) FROM [{1}] WHERE typeof([{0}]) = 'text' AND [{0}] NOT GLOB '[0-9][0-9][0-9][0-9]-*'", aColumn, theTable);
+                var aDates = new Dictionary<long, string>();
+                string aSelect = string.Format("SELECT rowid, [{0}] FROM [{1}] WHERE typeof([{0}]) = 'text' AND [{0}] NOT GLOB '[0-9][0-9][0-9][0-9]-*'", aColumn, theTable);
                 using (SqliteCommand aText = new SqliteCommand(aSelect, m_Connection.Sqlite))
                 using (SqliteDataReader aReader = aText.ExecuteReader())
                 {
