@@ -225,44 +225,35 @@ namespace DRADAVAN
             string theDataType;
             string theFldLength;
 
-            try
+            foreach (DataRow row in tbl.Rows)
             {
-                foreach (DataRow row in tbl.Rows)
-                {
-                    theFieldName = row["FieldName"].ToString();
-                    theDataType = row["DataTypeDB"].ToString();
-                    theFldLength = row["FieldLength"].ToString();
+                theFieldName = row["FieldName"].ToString();
+                theDataType = row["DataTypeDB"].ToString();
+                theFldLength = row["FieldLength"].ToString();
 
-                    theColumn = new ADOX.Column();
-                    theColumn.Name = theFieldName;
-                    theColumn.Type = ADOX_DataType(theDataType);
-                    if (theFldLength.Length > 0 &&
-                        theColumn.Type == ADOX.DataTypeEnum.adVarWChar)
-                        theColumn.DefinedSize = ADOX_FieldLength(theFldLength);
+                theColumn = new ADOX.Column();
+                theColumn.Name = theFieldName;
+                theColumn.Type = ADOX_DataType(theDataType);
+                if (theFldLength.Length > 0 &&
+                    theColumn.Type == ADOX.DataTypeEnum.adVarWChar)
+                    theColumn.DefinedSize = ADOX_FieldLength(theFldLength);
 
-                    // As in Create_DatabaseSchema_ADOX_from_ConfigFile, "Key" in DataTypeDB makes
-                    // the field a primary key and every other field is nullable.
-                    if (theDataType.Contains("Key"))
-                        theTable.Keys.Append(theFieldName,
-                            ADOX.KeyTypeEnum.adKeyPrimary,
-                            theFieldName, "", "");
-                    else
-                        theColumn.Attributes = ADOX.ColumnAttributesEnum.adColNullable;
+                // As in Create_DatabaseSchema_ADOX_from_ConfigFile, "Key" in DataTypeDB makes
+                // the field a primary key and every other field is nullable.
+                if (theDataType.Contains("Key"))
+                    theTable.Keys.Append(theFieldName,
+                        ADOX.KeyTypeEnum.adKeyPrimary,
+                        theFieldName, "", "");
+                else
+                    theColumn.Attributes = ADOX.ColumnAttributesEnum.adColNullable;
 
-                    theTable.Columns.Append(theColumn, ADOX.DataTypeEnum.adVarWChar, 0);
-                }
-
-                theCatalog.Tables.Append(theTable);
-
-                foreach (DataRow row in tbl.Rows)
-                    theTable.Columns[row["FieldName"].ToString()].Properties["Description"].Value = row["Description"].ToString();
+                theTable.Columns.Append(theColumn, ADOX.DataTypeEnum.adVarWChar, 0);
             }
-            catch (Exception ex)
-            {
-                rDatabaseError = DatabaseError.ExceptionOccurred;
-                theResult = theResult + string.Format("Error: {0}, Exception: {1}\r\n",
-                    rDatabaseError.ToString(), ex.Message);
-            }
+
+            theCatalog.Tables.Append(theTable);
+
+            foreach (DataRow row in tbl.Rows)
+                theTable.Columns[row["FieldName"].ToString()].Properties["Description"].Value = row["Description"].ToString();
 
             theCatalog.ActiveConnection.Close();
             return rDatabaseError;
