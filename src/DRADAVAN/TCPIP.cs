@@ -168,9 +168,9 @@ namespace DRADAVAN
         }
 
         /// <summary>
-        /// A packet whose second byte is zero is treated as the older format, and its first 12
-        /// bytes are dropped as a header. The buffer must then hold at least 12 bytes, otherwise
-        /// GetString throws. A length of zero returns an empty string without reading the buffer.
+        /// A packet of at least 12 bytes whose second byte is zero is treated as the older format,
+        /// and its first 12 bytes are dropped as a header. A shorter packet is shown whole. A
+        /// length of zero returns an empty string without reading the buffer.
         /// </summary>
         public static string DisplayRawPacket(ref byte[] theBuffer, int theBufferLength)
         {
@@ -181,8 +181,7 @@ namespace DRADAVAN
 
             if (theBufferLength > 0)
             {
-                // This reads theBuffer[1], so a one-byte packet throws here.
-                if (theBuffer[1] == 0) // Older Packets 
+                if (theBufferLength >= 12 && theBuffer[1] == 0) // Older Packets 
                     theStuff = Encoding.UTF8.GetString(theBuffer, 12, theBufferLength - 12);
                 else // Newer Packets
                     theStuff = Encoding.UTF8.GetString(theBuffer, 0, theBufferLength);

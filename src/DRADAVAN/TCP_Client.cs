@@ -135,7 +135,7 @@ namespace DRADAVAN
             }
 
             // The status is set twice, before and after the thread starts; if the server closes at
-            // once, the reader thread just exits and the status stays connected.
+            // once, the reader thread can report the disconnect before the second one.
             IPStatus = IP_Status.IP_TCP_Connected;
             m_ClientNetworkStream = m_TcpClient.GetStream();
             //Data sends and receives data through this NetworkStream object
@@ -164,8 +164,8 @@ namespace DRADAVAN
             if (m_ClientListenerThread != null)
                 m_ClientListenerThread.Abort();
             IPStatus = IP_Status.IP_Inactive;
-            // NotifyRoutine is invoked with no null check; Message is not updated here, so it
-            // still holds the start text.
+            // NotifyRoutine is invoked with no null check.
+            m_Message = "TCP Client Port Stopped";
             NotifyRoutine();
         }
 
@@ -208,10 +208,15 @@ namespace DRADAVAN
                 {
                     // Receive message
                     int numberOfBytesRead = m_ClientNetworkStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length);
-                    // A read of zero bytes ends the thread, but the status and NotifyRoutine are not
-                    // updated, so callers are not told that the server disconnected.
+                    // A read of zero bytes ends the thread, and callers are told that the server
+                    // disconnected.
                     if (numberOfBytesRead == 0)
+                    {
+                        IPStatus = IP_Status.IP_Inactive;
+                        m_Message = "TCP Client Port Disconnected";
+                        NotifyRoutine();
                         break; // Server closed the connection
+                    }
                     // Each read is dispatched separately; callers must reassemble messages split
                     // across reads.
                     string message = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, numberOfBytesRead);

@@ -126,17 +126,19 @@ namespace DRADAVAN
 
                 m_ServerListenerThread = new Thread(this.Listen);
                 m_ServerListenerThread.Name = string.Format("TCP Listen Port {0}", m_Port);
-                m_ServerListenerThread.Start();
                 m_IP_Status = IP_Status.IP_TCP_Active;
                 m_Message = string.Format("TCP Listen Port Started on IP={0}, Port={1}", m_IP_Address, m_Port);
                 // NotifyRoutine is invoked with no null check, so it must be set before Start or
                 // Start throws inside its own catch.
                 NotifyRoutine();
+                m_ServerListenerThread.Start();
             }
-            catch
+            catch (Exception theEx)
             {
                 m_IP_Status = IP_Status.IP_Error;
+                m_Message = string.Format("TCP Listen Port Not Started: {0}", theEx.Message);
                 NotifyRoutine();
+                return 1;
             }
             return 0;
         }
@@ -151,6 +153,8 @@ namespace DRADAVAN
             m_TCP_ServerListener.Stop();
             if (m_ServerListenerThread != null)
                 m_ServerListenerThread.Abort();
+            if (m_TCP_ServerClient != null)
+                m_TCP_ServerClient.Close();
             m_IP_Status = IP_Status.IP_Inactive;
             m_Message = string.Format("TCP Listen Port Stopped");
             NotifyRoutine();
@@ -199,14 +203,21 @@ namespace DRADAVAN
 
                     m_TCP_ServerReceiveStream = m_TCP_ServerClient.GetStream();
 
-                    // Report received Strings
-                    while ((i = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
-                    {   // Monitor data received from the Client
-                        // ASCII turns bytes above 127 into '?', and a multi-byte character split
-                        // across reads is not rejoined.
-                        ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, i);
-                        if (null != m_ReceiveRoutine)
-                            m_ReceiveRoutine(ReceiveString);
+                    // Report received Strings; a client that drops the link abruptly ends it as a
+                    // close does
+                    try
+                    {
+                        while ((i = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
+                        {   // Monitor data received from the Client
+                            // ASCII turns bytes above 127 into '?', and a multi-byte character split
+                            // across reads is not rejoined.
+                            ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, i);
+                            if (null != m_ReceiveRoutine)
+                                m_ReceiveRoutine(ReceiveString);
+                        }
+                    }
+                    catch (System.IO.IOException)
+                    {
                     }
 
                     // Disconnected - Get Ready For New Connection
@@ -247,8 +258,10 @@ namespace DRADAVAN
         //============================================================
         public void Send(string theString)
         {
-            // Send must only run while a client is connected. Before the first connection the
-            // stream is null, and after a disconnect it belongs to a closed client.
+            // Send only runs while a client is connected: before the first connection, and after a
+            // disconnect, nothing is sent.
+            if (m_IP_Status != IP_Status.IP_TCP_Connected)
+                return;
             m_TransmitBuffer = System.Text.Encoding.ASCII.GetBytes(theString);
             // Write blocks on the calling thread and is not synchronized with the listener thread
             // reading the same stream.

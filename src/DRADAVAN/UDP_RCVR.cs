@@ -161,10 +161,10 @@ namespace DRADAVAN
 
                 m_ListenerThread = new Thread(new ThreadStart(this.UDP_ServerReceive));
                 m_ListenerThread.Name = string.Format("UDP Listen Port {0}", m_Port);
-                m_ListenerThread.Start();
-                // The status is set after the thread starts, so the thread's catch can already
-                // have set IP_Inactive before this line overwrites it.
+                // The status is set before the thread starts, so the thread's catch can set
+                // IP_Inactive after it.
                 m_IP_Status = IP_Status.IP_UDP_Active;
+                m_ListenerThread.Start();
             }
             catch
             {
@@ -178,9 +178,8 @@ namespace DRADAVAN
         //============================================================
         public int Stop()
         {
-            // Stop only raises a flag, and the listener sees it when no datagram is waiting. Join
-            // therefore blocks until the queue drains, and for as long as a callback keeps
-            // running.
+            // Stop only raises a flag, and the listener sees it before the next datagram. Join
+            // therefore blocks for as long as a callback keeps running.
             m_TerminateReceiver = true;
             if (m_ListenerThread != null)
             {
@@ -207,7 +206,7 @@ namespace DRADAVAN
                     // Polling Available with a 1 ms sleep, instead of a blocking Receive, is what
                     // lets the terminate flag be seen without closing the socket from another
                     // thread.
-                    if (m_UDP_Receiver.Available > 0)
+                    if (m_UDP_Receiver.Available > 0 && !m_TerminateReceiver)
                     {
                         // Receive overwrites m_ReceiverIPEndPoint with the sender's address, so it
                         // no longer holds the bound local endpoint after the first packet.
@@ -218,9 +217,8 @@ namespace DRADAVAN
                     {// Nothing To Receive
                         if (m_TerminateReceiver)
                         {
-                            // The socket is closed only on this path. If an exception ends the
-                            // loop, the catch below leaves the UdpClient open and the port stays
-                            // bound.
+                            // The socket is closed here, or in the catch below if an exception
+                            // ends the loop.
                             m_UDP_Receiver.Close();
                             break;
                         }
@@ -230,6 +228,7 @@ namespace DRADAVAN
             }
             catch
             {
+                m_UDP_Receiver.Close();
                 m_IP_Status = IP_Status.IP_Inactive;
             }
 
@@ -243,7 +242,7 @@ namespace DRADAVAN
             int bufferLength = theBuffer.Length;
             string theStuff = TCPIP.DisplayRawPacket(ref theBuffer, bufferLength);
             // ReceiveRoutine runs on the listener thread, not the UI thread. If it is null this
-            // throws, the catch stops the loop and reports IP_Inactive.
+            // throws, the catch stops the loop, closes the socket and reports IP_Inactive.
             m_ReceiveRoutine(theStuff);
         }
 

@@ -221,9 +221,9 @@ namespace DRADAVAN
         {
             try
             {
-                // EndSend is paired with BeginSendTo; the status must be reset or Send keeps
+                // EndSendTo is paired with BeginSendTo; the status must be reset or Send keeps
                 // skipping after a failure.
-                m_Socket.EndSend(ar);
+                m_Socket.EndSendTo(ar);
             }
             catch
             {

@@ -44,6 +44,28 @@ namespace ObneVia.Tests
             Assert.Equal(IP_Status.IP_Inactive, aReceiver.IPStatus);
             new UdpClient(new IPEndPoint(IPAddress.Loopback, aPort)).Close();
 
+            // Stop comes before the datagrams still waiting; a receiver without a routine frees its port.
+            var aSlow = new UDP_RCVR("127.0.0.1", aPort, theText => { aReceived.Add(theText); Thread.Sleep(20); });
+            aSlow.Start();
+            using (var aPeer = new UdpClient())
+                for (int i = 0; i < 200; i++)
+                    aPeer.Send(new byte[] { 65, 66 }, 2, "127.0.0.1", aPort);
+            Take(aReceived);
+            var aWatch = System.Diagnostics.Stopwatch.StartNew();
+            aSlow.Stop();
+            Assert.InRange(aWatch.ElapsedMilliseconds, 0, 1000);
+            var aNoRoutine = new UDP_RCVR("127.0.0.1", aPort, null);
+            aNoRoutine.Start();
+            using (var aPeer = new UdpClient())
+                aPeer.Send(new byte[] { 65, 66 }, 2, "127.0.0.1", aPort);
+            Thread.Sleep(500);
+            Assert.Equal(IP_Status.IP_Inactive, aNoRoutine.IPStatus);
+            using (var aCheck = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                aCheck.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, false);
+                aCheck.Bind(new IPEndPoint(IPAddress.Loopback, aPort));
+            }
+
             var aBadAddress = new UDP_RCVR("no.such.address", aPort, null);
             aBadAddress.Start();
             Assert.Equal(IP_Status.IP_Error, aBadAddress.IPStatus);
@@ -117,6 +139,13 @@ namespace ObneVia.Tests
                 aServer.Stop();
                 Assert.Equal("server IP_Inactive TCP Listen Port Stopped", Take(aNotes));
             }
+
+            // Stop while the server waits for a client.
+            aServer.Start();
+            Take(aNotes);
+            Take(aNotes);
+            aServer.Stop();
+            Assert.Equal("server IP_Inactive TCP Listen Port Stopped", Take(aNotes));
             Thread.Sleep(500);
             AppDomain.CurrentDomain.UnhandledException -= aCrash;
             Assert.Empty(aCrashes);
@@ -125,6 +154,16 @@ namespace ObneVia.Tests
             aLonely.NotifyRoutine = () => aNotes.Add("lonely " + aLonely.IPStatus + " " + aLonely.Message);
             aLonely.Start();
             Assert.StartsWith("lonely IP_Error Server Not Available: ", Take(aNotes));
+
+            var aPeer = new TcpListener(IPAddress.Loopback, 0);
+            aPeer.Start();
+            var aDropped = new TCP_Client("127.0.0.1", ((IPEndPoint)aPeer.LocalEndpoint).Port, null);
+            aDropped.NotifyRoutine = () => aNotes.Add("dropped " + aDropped.IPStatus + " " + aDropped.Message);
+            aDropped.Start();
+            Take(aNotes);
+            aPeer.AcceptTcpClient().Close();
+            Assert.Equal("dropped IP_Inactive TCP Client Port Disconnected", Take(aNotes));
+            aPeer.Stop();
         }
 
         [Fact]
