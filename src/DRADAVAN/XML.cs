@@ -118,9 +118,9 @@ namespace DRADAVAN
         }
 
         /// <summary>
-        /// Repeatedly cuts the text from each "xmlns=" up to, but not including, the next '&gt;'.
-        /// Any attributes after the declaration in the same tag are cut with it. For example, &lt;r
-        /// xmlns="u" id="1"&gt; becomes &lt;r &gt;.
+        /// Repeatedly cuts the text from each "xmlns=" up to, but not including, the next '&gt;', or
+        /// the '/' of a self-closing tag. Any attributes after the declaration in the same tag are
+        /// cut with it. For example, &lt;r xmlns="u" id="1"&gt; becomes &lt;r &gt;.
         /// </summary>
         public string XmlnsDefaultRemove(string theXML_String)
         {
@@ -135,6 +135,8 @@ namespace DRADAVAN
                 if (((startLoc = returnString.IndexOf(startString)) >= 0))
                 {
                     endLoc = returnString.IndexOf(">", startLoc);
+                    if (endLoc > 0 && returnString[endLoc - 1] == '/')
+                        endLoc--;
                 }
                 else
                 {
@@ -220,14 +222,15 @@ namespace DRADAVAN
         public void XmlnsSetup2(ref XmlDocument theXmlDocument, ref XmlNamespaceManager theXmlNamespaceManager)
         {
             XDocument configDocument = new XDocument();
-            configDocument = XDocument.Load(m_ParameterTable.Filename);
+            if (m_ParameterTable != null)
+                configDocument = XDocument.Load(m_ParameterTable.Filename);
 
             string xxx = theXmlDocument.OuterXml;
             int spotLoc = 0;
             int xmlnsLoc = xxx.IndexOf("xmlns=", spotLoc);
             if (xmlnsLoc >= 0)
             {
-                string dummy = xxx.Substring(xmlnsLoc, 30);
+                string dummy = xxx.Substring(xmlnsLoc, Math.Min(30, xxx.Length - xmlnsLoc));
                 // The +1 skips the opening quote, so the scan for the closing quote starts inside
                 // the URI.
                 int defaultSpotLoc = xmlnsLoc + "xmlns=".Length + 1;
@@ -260,11 +263,11 @@ namespace DRADAVAN
                     break;
                 }
 
-                string dummy2 = xxx.Substring(xmlnsLoc, 30);
+                string dummy2 = xxx.Substring(xmlnsLoc, Math.Min(30, xxx.Length - xmlnsLoc));
                 int fieldStart = xmlnsLoc + "xmlns:".Length;
                 spotLoc = fieldStart;
 
-                string dummy3 = xxx.Substring(spotLoc, 30);
+                string dummy3 = xxx.Substring(spotLoc, Math.Min(30, xxx.Length - spotLoc));
                 // The prefix runs from just after "xmlns:" to the following "=\"".
                 int fieldEnd = xxx.IndexOf("=\"", spotLoc);
                 if (fieldEnd < 0)
@@ -272,7 +275,7 @@ namespace DRADAVAN
                     break;
                 }
 
-                dummy3 = xxx.Substring(fieldEnd, 30);
+                dummy3 = xxx.Substring(fieldEnd, Math.Min(30, xxx.Length - fieldEnd));
                 string fieldName = xxx.Substring(fieldStart, fieldEnd - fieldStart);
 
                 fieldEnd += "=\"".Length;
@@ -284,7 +287,7 @@ namespace DRADAVAN
                     break;
                 }
 
-                dummy3 = xxx.Substring(spotLoc, 30);
+                dummy3 = xxx.Substring(spotLoc, Math.Min(30, xxx.Length - spotLoc));
                 string fieldContents = xxx.Substring(fieldEnd, spotLoc - fieldEnd);
 
                 theXmlNamespaceManager.AddNamespace(fieldName, fieldContents);
@@ -744,10 +747,16 @@ namespace DRADAVAN
             Stream inputStream = httpResponse.GetResponseStream();
             // The body is always decoded as UTF-8, whatever charset the server declares.
             StreamReader streamReader = new StreamReader(inputStream, System.Text.Encoding.UTF8);
-            string responseString = streamReader.ReadToEnd();
-
-            httpResponse.Close();
-            streamReader.Close();
+            string responseString;
+            try
+            {
+                responseString = streamReader.ReadToEnd();
+            }
+            finally
+            {
+                httpResponse.Close();
+                streamReader.Close();
+            }
 
             // Load the response into an XML document.
             theXmlDocument.LoadXml(responseString);
@@ -814,7 +823,7 @@ namespace DRADAVAN
 
         /// <summary>
         /// Loads m_URL, through m_ProxyServer when that is set, into a new shared working document.
-        /// The function reports APP_OK whenever a URL is set; the load result is not returned.
+        /// The load result is returned.
         /// </summary>
         public AppErrorCode XML_Get(ref string theResult)
         {
@@ -836,8 +845,6 @@ namespace DRADAVAN
                 theErrorCode = XML_Load(ref m_XML_Document, m_URL, m_ProxyServer);
 
                 theResult = theResult + XML_DisplayOverall(ref m_XML_Document);
-
-                theErrorCode = AppErrorCode.APP_OK;
             }
 
             return theErrorCode;
@@ -1239,8 +1246,7 @@ namespace DRADAVAN
 
         /// <summary>
         /// Logs on and returns the Key element's text, or "" if there is none. theLogonResponse
-        /// receives the raw response. A failed request is only noted in theResult, and the empty
-        /// document then throws out of LoadXml below.
+        /// receives the raw response. A failed request is noted in theResult and gives "".
         /// </summary>
         public static string QRZ_GetSessionKey(ref string theResult, ref XmlDocument theLogonResponse, string theQRZ_Username, string theQRZ_Password)
         {
@@ -1252,7 +1258,10 @@ namespace DRADAVAN
             theLogonResponse = new XmlDocument();
             theErrorCode = XML_Load(ref theLogonResponse, theURL, m_ProxyServer);
             if (theErrorCode == AppErrorCode.APP_Error_Exception)
+            {
                 theResult = theResult + "Exception Occurred Retrieving QRZ Login Key\r\n";
+                return "";
+            }
 
             XmlDocument tempXmlDocument = new XmlDocument();
             // The namespace is rewritten a second time here and again inside
@@ -1281,7 +1290,10 @@ namespace DRADAVAN
             XmlDocument LogonResponse = new XmlDocument();
             theErrorCode = XML_Load(ref LogonResponse, theURL, m_ProxyServer);
             if (theErrorCode == AppErrorCode.APP_Error_Exception)
+            {
                 theResult = theResult + "Exception Occurred Retrieving QRZ Login Key\r\n";
+                return "";
+            }
 
             if (m_XML_Document == null)
                 m_XML_Document = new XmlDocument();
@@ -1377,8 +1389,7 @@ namespace DRADAVAN
 
             theLogonResult = "";
             // It tries logon up to 9 times and stops as soon as a key is held. A key already
-            // cached from an earlier call skips logon entirely, even if the server has since
-            // expired it.
+            // cached from an earlier call skips logon; a response without a key clears it.
             for (int tryCount = 0; tryCount < 9; tryCount++)
             {
                 if (!(m_QRZ_SessionKey.Length > 0))
@@ -1402,6 +1413,8 @@ namespace DRADAVAN
             // only the biography request.
             theCallsignResponse = new XmlDocument();
             theErrorCode = XML_Load(ref theCallsignResponse, theURL, m_ProxyServer);
+            if (theErrorCode == AppErrorCode.APP_OK)
+                m_QRZ_SessionKey = XML_GetDescendantValue(ref theCallsignResponse, "Key", true);
 
             theURL = QRZ_CreateQuery(theCallsign, c_QRZ_DXCC_Query, m_QRZ_SessionKey);
 
@@ -1476,7 +1489,10 @@ namespace DRADAVAN
             CallsignResponse = new XmlDocument();
             AppErrorCode theErrorCode = XML_Load(ref CallsignResponse, theURL, m_ProxyServer);
             if (theErrorCode == AppErrorCode.APP_Error_Exception)
+            {
                 theResult = theResult + "Exception Occurred Retrieving QRZ Callsign Info\r\n";
+                return theErrorCode;
+            }
 
             if (m_XML_Document == null)
                 m_XML_Document = new XmlDocument();
@@ -1495,6 +1511,7 @@ namespace DRADAVAN
             theResult = theResult + "CALLSIGN QUERY:\r\n";
             ElementText = XML_GetElementText(ref theXmlNode, "descendant::Key");
             theResult = theResult + String.Format("Logon Key={0}\r\n", ElementText);
+            m_QRZ_SessionKey = ElementText;
 
             ElementText = XML_GetElementText(ref theXmlNode, "descendant::Error");
             theResult = theResult + String.Format("Error={0}\r\n", ElementText);

@@ -22,7 +22,12 @@ namespace ObneVia.Tests
             Globals.ConfigFile.SetParameter("QRZ", "QRZ.URL.XML_QUERY", c_QueryURL);
             Globals.ConfigFile.SetParameter("QRZ", "QRZ.USERID", "W1TEST");
             Globals.ConfigFile.SetParameter("QRZ", "QRZ.PASSWORD", "secret");
-            typeof(XML).GetField("m_QRZ_SessionKey", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
+            SetSessionKey("");
+        }
+
+        private static void SetSessionKey(string theKey)
+        {
+            typeof(XML).GetField("m_QRZ_SessionKey", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, theKey);
         }
 
         public void Dispose()
@@ -58,6 +63,22 @@ namespace ObneVia.Tests
             Assert.Equal("", XML.QRZ_GetSessionKey(ref aLog, ref aResponse, "W1TEST", "wrong"));
             Assert.Equal("Username/password incorrect", XML.XML_GetDescendantValue(ref aResponse, "Error"));
             Assert.Equal("", aLog);
+
+            // A key that the server has expired is dropped, and the next query logs on again.
+            SetSessionKey("expired");
+            string aThird = "";
+            XML.QRZ_CallsignQuery(ref aThird, "w1aw");
+            Assert.Contains("Error=Session Timeout\r\n", aThird);
+            aThird = "";
+            XML.QRZ_CallsignQuery(ref aThird, "w1aw");
+            Assert.Contains("Error=\r\nCall=W1AW\r\n", aThird);
+
+            SetSessionKey("");
+            Globals.ConfigFile.SetParameter("QRZ", "QRZ.URL.XML_QUERY", "http://127.0.0.1:" + WorkingFolder.FreePort() + "/?");
+            string aDown = "";
+            Assert.Equal(AppErrorCode.APP_Error_Exception, XML.QRZ_CallsignQuery(ref aDown, "w1aw"));
+            Assert.StartsWith("Exception Occurred Retrieving QRZ Login Key\r\n", aDown);
+            Assert.EndsWith("Exception Occurred Retrieving QRZ Callsign Info\r\n", aDown);
         }
 
         [Fact]
@@ -69,6 +90,11 @@ namespace ObneVia.Tests
             Assert.Equal("Alice", XML.XML_GetDescendantValue(ref aCallsign, "fname"));
             Assert.Equal("291", XML.XML_GetDescendantValue(ref aDXCC, "dxcc"));
             Assert.Equal("Contester on 40 and 20 meters", XML.XML_GetDescendantValue(ref aBio, "bio"));
+            SetSessionKey("expired");
+            XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, "K1ABC");
+            Assert.Equal("Session Timeout", XML.XML_GetDescendantValue(ref aCallsign, "Error"));
+            XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, "K1ABC");
+            Assert.Equal("Alice", XML.XML_GetDescendantValue(ref aCallsign, "fname"));
 
             Assert.Equal(AppErrorCode.APP_Error_NoSearchKey_QRZ, XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, ""));
             Assert.Null(aLogon);
@@ -78,6 +104,9 @@ namespace ObneVia.Tests
             Assert.Equal(AppErrorCode.APP_OK, XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, "DL9ZZZ", "", "secret"));
             Globals.ConfigFile.SetParameter("QRZ", "QRZ.USERID", "");
             Assert.Equal(AppErrorCode.APP_Error_NoUserID_QRZ, XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, "K1ABC"));
+            SetSessionKey("");
+            Globals.ConfigFile.SetParameter("QRZ", "QRZ.URL.XML_QUERY", "http://127.0.0.1:" + WorkingFolder.FreePort() + "/?");
+            Assert.Equal(AppErrorCode.APP_Error, XML.QRZ_CallsignQuery(ref aLogon, ref aCallsign, ref aDXCC, ref aBio, "K1ABC", "W1TEST", "secret"));
         }
         [Fact]
         public void CreatesShowsSavesAndLoadsTheWorkingDocument()
@@ -141,6 +170,12 @@ namespace ObneVia.Tests
             aQualified.LoadXml(c_Document);
             Assert.Equal("v", XML.XML_GetDescendantValue(ref aQualified, "k"));
             Assert.Equal("", XML.XML_GetDescendantValue(ref aQualified, "k", false));
+
+            var aShort = new XmlDocument();
+            aShort.LoadXml("<r xmlns:p=\"u\"/>");
+            var aShortManager = new XmlNamespaceManager(aShort.NameTable);
+            m_Xml.XmlnsSetup2(ref aShort, ref aShortManager);
+            Assert.Equal("u", aShortManager.LookupNamespace("p"));
 
             string aResult = "";
             WorkingFolder.ChooseFile(m_Folder.PathOf("Table.xml"));
