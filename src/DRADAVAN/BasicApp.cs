@@ -77,8 +77,15 @@ namespace DRADAVAN
         protected void ResetControls()
         {
             // Must stay ahead of InitializeComponent; otherwise the old MS_MainMenu would remain
-            // in Controls next to the new one.
+            // in Controls next to the new one. The old controls, components and form handlers go
+            // with them.
+            for (int aControl = this.Controls.Count - 1; aControl >= 0; aControl--)
+                this.Controls[aControl].Dispose();
             this.Controls.Clear();
+            if (this.components != null)
+                this.components.Dispose();
+            this.Load -= new System.EventHandler(this.BasicApp_Load);
+            this.HelpRequested -= new System.Windows.Forms.HelpEventHandler(this.ControlHelpRequested);
             base.ResetControls();
             InitializeComponent();
         }

@@ -118,12 +118,12 @@ namespace DRADAVAN
         {
             string aFilepath;
 
-            string aTextString = "[Config]\r\n";
+            string aTextString = HTML_HelpFile.c_EmptyHead + "DEFAULT HELP FILE<br>\r\n" + HTML_HelpFile.c_EmptyTail;
 
             string aWorkingDirectory = GetParentDirectory(Directory.GetCurrentDirectory(), m_ParentDirectoryLevel) + @"\";
             aFilepath = aWorkingDirectory + "Help.htm";
 
-            // An existing file is left as it is; only a missing one gets the "[Config]" header.
+            // An existing file is left as it is; only a missing one gets the default page.
             if (!File.Exists(aFilepath))
             {
                 File.AppendAllText(aFilepath, aTextString);

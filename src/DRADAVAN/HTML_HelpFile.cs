@@ -142,9 +142,9 @@ namespace DRADAVAN
                 // The tag variant sits beside the main file with "_" and the tag inserted before
                 // the extension, e.g. Help.htm with tag "Radio" becomes Help_Radio.htm in the same
                 // directory.
-                aHelpFilename = Path.GetDirectoryName(m_HelpFilename) + @"\" +
+                aHelpFilename = Path.Combine(Path.GetDirectoryName(m_HelpFilename),
                         Path.GetFileNameWithoutExtension(m_HelpFilename) + "_" +
-                        theTag + Path.GetExtension(m_HelpFilename);
+                        theTag + Path.GetExtension(m_HelpFilename));
                 //--------------------------
                 //Not there? Use the default.
                 //--------------------------
@@ -154,9 +154,9 @@ namespace DRADAVAN
                     // The fallback keeps the tag and extension but swaps the base name for the
                     // MasterHelpRoot setting; this path is not checked here, so a missing master
                     // page ends in return code 2.
-                    aHelpFilename = Path.GetDirectoryName(m_HelpFilename) + @"\" +
+                    aHelpFilename = Path.Combine(Path.GetDirectoryName(m_HelpFilename),
                             aStr + "_" +
-                            theTag + Path.GetExtension(m_HelpFilename);
+                            theTag + Path.GetExtension(m_HelpFilename));
                     }
                 }
             else

@@ -51,7 +51,10 @@ namespace DRADAVAN
         {
 
             m_ConfigFilename = theFilename;
-            // A bare filename gives an empty directory, not null.
+            // A bare or relative filename is taken from the current directory, as the file methods
+            // take it, and not from the Windows directory, as the profile API would.
+            if (!String.IsNullOrEmpty(m_ConfigFilename) && !Path.IsPathRooted(m_ConfigFilename))
+                m_ConfigFilename = Path.GetFullPath(m_ConfigFilename);
             m_ConfigDirectory = String.IsNullOrEmpty(m_ConfigFilename) ? null : Path.GetDirectoryName(m_ConfigFilename);
 
             // Create must run before any lookup, because SectionExists reads the file and would
@@ -320,7 +323,8 @@ namespace DRADAVAN
             streamKey = true;
             for (n = 0; ; n++)
             {
-                if (p[n] == 0)
+                // A zero at the start is an empty section: no key is listed.
+                if (p[n] == 0 && n > 0)
                 {
                     string s = founditem.ToString();
                     keyList[key] = s;

@@ -11,6 +11,7 @@ namespace ObneVia
     public class FIFO_StringBuffer
     {
         private string m_FIFO_StringBuffer;
+        private readonly object m_Lock = new object();
 
 
         public FIFO_StringBuffer()
@@ -48,7 +49,9 @@ namespace ObneVia
         public void Clear()
         {
             Thread.BeginCriticalRegion();
+            Monitor.Enter(m_Lock);
             m_FIFO_StringBuffer = "";
+            Monitor.Exit(m_Lock);
             Thread.EndCriticalRegion();
         }
 
@@ -56,8 +59,10 @@ namespace ObneVia
         public void AppendString(string theString)
         {
             Thread.BeginCriticalRegion();
+            Monitor.Enter(m_Lock);
             // A null argument appends nothing, since string concatenation treats null as "".
             m_FIFO_StringBuffer = m_FIFO_StringBuffer + theString;
+            Monitor.Exit(m_Lock);
             Thread.EndCriticalRegion();
         }
 
@@ -65,6 +70,7 @@ namespace ObneVia
         public string RemoveFirstChar()
         {
             Thread.BeginCriticalRegion();
+            Monitor.Enter(m_Lock);
             string temp;
             if (m_FIFO_StringBuffer.Length > 0)
             {
@@ -77,6 +83,7 @@ namespace ObneVia
                 // length.
                 temp = "";
             }
+            Monitor.Exit(m_Lock);
             Thread.EndCriticalRegion();
             return temp;
         }
@@ -85,6 +92,7 @@ namespace ObneVia
         public string RemoveLastChar()
         {
             Thread.BeginCriticalRegion();
+            Monitor.Enter(m_Lock);
             string temp;
             if (m_FIFO_StringBuffer.Length > 0)
             {
@@ -96,6 +104,7 @@ namespace ObneVia
             {
                 temp = "";
             }
+            Monitor.Exit(m_Lock);
             Thread.EndCriticalRegion();
             return temp;
         }

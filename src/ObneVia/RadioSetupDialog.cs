@@ -229,13 +229,15 @@ namespace ObneVia
         private void B_CAT_Click(object sender, EventArgs e)
         {
             // PerformSerialPortSetupDialog writes the shared m_PortName group of fields only when
-            // the serial dialog returns OK, so the copies below must come after it.
-            PerformSerialPortSetupDialog(m_CAT_PortName);
+            // the serial dialog returns OK, so the copies below must come after it, and only then.
+            bool aChanged = PerformSerialPortSetupDialog(m_CAT_PortName);
 
             // Signal Name
-            m_CAT_SignalName = CB_SIG_CAT.SelectedText;
+            m_CAT_SignalName = CB_SIG_CAT.Text;
 
-            // Update..
+            // Update.. only when the serial dialog returned OK
+            if (!aChanged)
+                return;
             m_CAT_PortName = m_PortName;
             m_CAT_BaudRate = m_BaudRate;
             m_CAT_DataBits = m_DataBits;
@@ -247,12 +249,14 @@ namespace ObneVia
         // PTT
         private void B_PTT_Click(object sender, EventArgs e)
         {
-            PerformSerialPortSetupDialog(m_PTT_PortName);
+            bool aChanged = PerformSerialPortSetupDialog(m_PTT_PortName);
 
             // Signal Name
-            m_PTT_SignalName = CB_SIG_PTT.SelectedText;
+            m_PTT_SignalName = CB_SIG_PTT.Text;
 
-            // Update..
+            // Update.. only when the serial dialog returned OK
+            if (!aChanged)
+                return;
             m_PTT_PortName = m_PortName;
             m_PTT_BaudRate = m_BaudRate;
             m_PTT_DataBits = m_DataBits;
@@ -265,12 +269,14 @@ namespace ObneVia
         private void B_KEY_Click(object sender, EventArgs e)
         {
 
-            PerformSerialPortSetupDialog(m_KEY_PortName);
+            bool aChanged = PerformSerialPortSetupDialog(m_KEY_PortName);
 
             // Signal Name
-            m_KEY_SignalName = CB_SIG_KEY.SelectedText;
+            m_KEY_SignalName = CB_SIG_KEY.Text;
 
-            // Update..
+            // Update.. only when the serial dialog returned OK
+            if (!aChanged)
+                return;
             m_KEY_PortName = m_PortName;
             m_KEY_BaudRate = m_BaudRate;
             m_KEY_DataBits = m_DataBits;
@@ -282,12 +288,14 @@ namespace ObneVia
         // FSK
         private void B_FSK_Click(object sender, EventArgs e)
         {
-            PerformSerialPortSetupDialog(m_FSK_PortName);
+            bool aChanged = PerformSerialPortSetupDialog(m_FSK_PortName);
 
             // Signal Name
-            m_FSK_SignalName = CB_SIG_FSK.SelectedText;
+            m_FSK_SignalName = CB_SIG_FSK.Text;
 
-            // Update..
+            // Update.. only when the serial dialog returned OK
+            if (!aChanged)
+                return;
             m_FSK_PortName = m_PortName;
             m_FSK_BaudRate = m_BaudRate;
             m_FSK_DataBits = m_DataBits;
@@ -296,8 +304,9 @@ namespace ObneVia
             m_FSK_Handshake = m_Handshake;
         }
 
-        private void PerformSerialPortSetupDialog(string thePortName )
+        private bool PerformSerialPortSetupDialog(string thePortName )
         {
+            bool aChanged = false;
             SerialPortSetupDialog D_SERIAL = new SerialPortSetupDialog();
             // Setup the dialog
             D_SERIAL.m_PortName = thePortName;
@@ -382,7 +391,10 @@ namespace ObneVia
                 Globals.ConfigFile.SetParameter(m_PortName, "StopBits", m_StopBits, true);
                 Globals.ConfigFile.SetParameter(m_PortName, "Parity", m_Parity, true);
                 Globals.ConfigFile.SetParameter(m_PortName, "Handshake", m_Handshake, true);
+                aChanged = true;
             }
+            D_SERIAL.Dispose();
+            return aChanged;
         }
     }
 }

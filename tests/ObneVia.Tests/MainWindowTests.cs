@@ -139,6 +139,10 @@ namespace ObneVia.Tests
             File.Delete(Globals.HelpFile.GetType().GetField("m_HelpFilename", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Globals.HelpFile).ToString());
             Item("MI_MainMenu_Help_Contents").PerformClick();
             Assert.Equal("Help File Not Found", Status());
+
+            // A help file named without its folder finds its tagged page beside it.
+            File.WriteAllText(m_Folder.PathOf("Help_Radio.htm"), "radio");
+            Assert.Equal(0, new HTML_HelpFile(HTML_HelpFile.c_DefaultFilename).DisplayHelp("", "Radio", "MSIE"));
         }
 
         [Fact]

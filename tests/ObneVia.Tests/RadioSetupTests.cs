@@ -119,6 +119,7 @@ namespace ObneVia.Tests
                     Click(theSerial, "B_Cancel");
                 });
                 Click(theDialog, "B_KEY");
+                Assert.Equal("COM9", theDialog.m_KEY_PortName);
                 Click(theDialog, "B_Cancel");
             });
 
@@ -146,6 +147,13 @@ namespace ObneVia.Tests
             Assert.True(aBuffer.Empty);
             Assert.Equal("", aBuffer.RemoveFirstChar());
             Assert.Equal("", aBuffer.RemoveLastChar());
+
+            // One thread appends while another takes: no character is lost or doubled.
+            var aTaken = new System.Text.StringBuilder();
+            var aWriter = new System.Threading.Thread(() => { for (int i = 0; i < 100000; i++) aBuffer.AppendString("x"); });
+            aWriter.Start();
+            while (aWriter.IsAlive || !aBuffer.Empty) aTaken.Append(aBuffer.RemoveFirstChar());
+            Assert.Equal(100000, aTaken.Length);
         }
     }
 }

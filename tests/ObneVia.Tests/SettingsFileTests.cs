@@ -51,6 +51,7 @@ namespace ObneVia.Tests
             Assert.Equal("ConfigControl\r\nA\r\nB\r\n", m_Settings.GetParameter("", ""));
             Assert.Equal("k1\r\nk2\r\n", m_Settings.GetParameter("A", ""));
             Assert.Equal(new[] { "k3", null }, m_Settings.GetKeys("B").Take(2));
+            Assert.Null(m_Settings.GetKeys("None")[0]);
 
             var aWalk = new List<string>();
             for (bool aFound = m_Settings.GetFirstParameter(); aFound; aFound = m_Settings.GetNextParameter())
