@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -18,6 +19,10 @@ namespace DRADAVAN
         private const string c_EmptyLogFilename = "Empty Database (HRD5).mdb";
 
         private const string c_HRD5_Indicator = "TABLE_HRD_CONTACTS_V01";
+        /// <summary>
+        /// The form of a date between Access date delimiters, #12/31/2026 23:59:00#.
+        /// </summary>
+        private const string c_AccessDateFormat = "MM/dd/yyyy HH:mm:ss";
         private const string c_N1MM_Indicator = "DXLOG";
         private const string c_DXLAB_Indicator = "QSOs";
         private const string c_PRIRENIA_Indicator = "QSO_LOG";
@@ -157,10 +162,8 @@ namespace DRADAVAN
                 return dbError;
             }
 
-            // Each of these assignments replaces theResult rather than appending, so only the last
-            // one, the after-update dump, is left for the caller.
-            theResult = String.Format("Station Information Record for Date={0}\r\n{1}\r\n", theDateTime, Database.Display_DataRow(ref theLogRecord));
-            theResult = String.Format("Log Record Before Update=\r\n{0}\r\n", Database.Display_DataRow(ref theLogRecord));
+            theResult = theResult + String.Format("Station Information Record for Date={0}\r\n{1}\r\n", theDateTime, Database.Display_DataRow(ref stationInfo));
+            theResult = theResult + String.Format("Log Record Before Update=\r\n{0}\r\n", Database.Display_DataRow(ref theLogRecord));
 
             DataTable stationTable = stationInfo.Table;
             foreach (DataColumn column in stationTable.Columns)
@@ -172,7 +175,7 @@ namespace DRADAVAN
                 Database.UpdateMyRow(ref theLogRecord, newName, ref stationInfo, colName);
             }
 
-            theResult = String.Format("Log Record After Update=\r\n{0}\r\n", Database.Display_DataRow(ref theLogRecord));
+            theResult = theResult + String.Format("Log Record After Update=\r\n{0}\r\n", Database.Display_DataRow(ref theLogRecord));
 
             return dbError;
         }
@@ -190,15 +193,13 @@ namespace DRADAVAN
             tableName = c_HRD5_Indicator;
             columnNames = "COL_NAME, COL_TIME_ON";
 
-            // The cutoff date is formatted into the SQL with the current culture inside Access
-            // date delimiters, so its parsing depends on the machine's date format. DISTINCT
-            // applies to name and time together, so one name appears once per contact time.
-            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# ORDER BY COL_NAME;", columnNames, tableName, offsetTime);
+            // The cutoff date is written into the SQL in the month-first form that Access date
+            // delimiters take on any machine. DISTINCT applies to name and time together, so one
+            // name appears once per contact time.
+            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# ORDER BY COL_NAME;", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
             resultMessage = "";
-            // Errors are written to a local string, so the caller's theResult never receives the
-            // query error text.
-            ArrayList resultList = GetLogItemList(ref resultMessage, theDatabaseFilename, formattedQuery, theTimeSpan);
+            ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
         }
@@ -216,10 +217,10 @@ namespace DRADAVAN
 
             // Only entries with a band count as on-air contacts; the off-air list below uses the
             // opposite condition, so the two lists never share a row.
-            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NOT NULL AND COL_BAND <> '') ORDER BY {0};", columnNames, tableName, offsetTime);
+            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NOT NULL AND COL_BAND <> '') ORDER BY {0};", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
             resultMessage = "";
-            ArrayList resultList = GetLogItemList(ref resultMessage, theDatabaseFilename, formattedQuery, theTimeSpan);
+            ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
         }
@@ -236,10 +237,10 @@ namespace DRADAVAN
             columnNames = "COL_CALL, COL_TIME_ON";
 
             // Newest first, unlike the alphabetical on-air lists.
-            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NULL OR COL_BAND = '') ORDER BY COL_TIME_ON DESC;", columnNames, tableName, offsetTime);
+            formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NULL OR COL_BAND = '') ORDER BY COL_TIME_ON DESC;", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
             resultMessage = "";
-            ArrayList resultList = GetLogItemList(ref resultMessage, theDatabaseFilename, formattedQuery, theTimeSpan);
+            ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
         }
@@ -324,11 +325,11 @@ namespace DRADAVAN
             DataTable dataTable = new DataTable();
             dataTable = dataSet.Tables[0];
 
-            // No matching row returns without closing the connection. When several rows cover the
-            // date, only the first one is used.
+            // When several rows cover the date, only the first one is used.
             if (dataTable.Rows.Count <= 0)
             {
                 theResult = theResult + String.Format("Error Reading Database={0}, Table={1}\r\n  Query={2}\r\n", filename, tableName, query);
+                Database.Close_Connection_OLEDB(connection);
                 result = DatabaseError.QueryError;
                 return result;
             }
@@ -338,9 +339,7 @@ namespace DRADAVAN
             result = Database.Close_Connection_OLEDB(connection);
             if (result != DatabaseError.OK)
             {
-                // This reports the filename argument, which is empty when the default spreadsheet
-                // was used.
-                theResult = theResult + String.Format("Error Closing Database={0}\r\n", theDatabaseFilename);
+                theResult = theResult + String.Format("Error Closing Database={0}\r\n", filename);
                 return result;
             }
 
@@ -469,14 +468,15 @@ namespace DRADAVAN
                     result = Database.Close_Connection_OLEDB(connection);
                     if (result != DatabaseError.OK)
                     {
-                        theResult = theResult + String.Format("Error Closing Database={0}\r\n", theDatabaseFilename);
+                        theResult = theResult + String.Format("Error Closing Database={0}\r\n", filename);
                         return result;
                     }
                     return result;
                 }
             }
 
-            // Also returned when no sheet matches; the connection is not closed on this path.
+            // Also returned when no sheet matches.
+            Database.Close_Connection_OLEDB(connection);
             theDataRow = null;
             result = DatabaseError.UnknownError;
             return result;
@@ -534,13 +534,14 @@ namespace DRADAVAN
                     result = Database.Close_Connection_OLEDB(connection);
                     if (result != DatabaseError.OK)
                     {
-                        theResult = theResult + String.Format("Error Closing Database={0}\r\n", theDatabaseFilename);
+                        theResult = theResult + String.Format("Error Closing Database={0}\r\n", filename);
                         return result;
                     }
                     return result;
                 }
             }
 
+            Database.Close_Connection_OLEDB(connection);
             theDataRow = null;
             result = DatabaseError.UnknownError;
             return result;

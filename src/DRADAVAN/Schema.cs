@@ -72,13 +72,12 @@ namespace DRADAVAN
                     "CREATE DATABASE '{0}'",
                     theDatabaseFilename);
 
-            // The result of SQL_Command is discarded, and the method returns OK whatever the open
-            // or the command did.
-            SQL_Command(theOleDBConnection, theCommand);
+            // A failed open or command is returned.
+            if (rDatabaseError == DatabaseError.OK)
+                rDatabaseError = SQL_Command(theOleDBConnection, theCommand);
 
             Database.Close_Connection_OLEDB(theOleDBConnection);
 
-            rDatabaseError = DatabaseError.OK;
             return rDatabaseError;
         }
 
@@ -527,8 +526,10 @@ namespace DRADAVAN
 
             /// Create Empty database that will accept tables
 
-            Create_EmptyDatabase(ref theOutput, theDatabaseFilename);
+            rDatabaseError = Create_EmptyDatabase(ref theOutput, theDatabaseFilename);
             theResult = theResult + theOutput;
+            if (rDatabaseError != DatabaseError.OK)
+                return rDatabaseError;
 
             /// Get the TABLE NAMES that are required from the Config File
             /// - TABLE NAMES Should match the Table Names found in a
@@ -665,7 +666,9 @@ namespace DRADAVAN
                 tbl = new DataTable(theModelName);
 
                 theOutput = "";
-                rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theC2, "");
+                DatabaseError theLoadError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theC2, "");
+                if (theLoadError != DatabaseError.OK)
+                    rDatabaseError = theLoadError;
                 theResult = theResult + theOutput;
 
                 for (int i = 0; i < tbl.Rows.Count; i++)
@@ -777,6 +780,7 @@ namespace DRADAVAN
                 // The catalog creates the file and then leaves a connection open on it. That
                 // connection must be closed so later connections can use the file.
                 theCatalog.ActiveConnection.Close();
+                rDatabaseError = DatabaseError.OK;
 
             }
             catch (Exception ex)
@@ -789,9 +793,7 @@ namespace DRADAVAN
             }
 
 
-            // OK is returned even when the catalog step threw. Callers can only see the failure in
-            // the text appended to theResult.
-            rDatabaseError = DatabaseError.OK;
+            // A failure of the catalog step is returned, and its text appended to theResult.
             return rDatabaseError;
         }
 
@@ -804,8 +806,10 @@ namespace DRADAVAN
 
             /// Create Empty database that will accept tables
 
-            Create_EmptyDatabase(ref theOutput, theDatabaseFilename);
+            rDatabaseError = Create_EmptyDatabase(ref theOutput, theDatabaseFilename);
             theResult = theResult + theOutput;
+            if (rDatabaseError != DatabaseError.OK)
+                return rDatabaseError;
 
             /// Get the TABLE NAMES that are required from the Config File
             /// - TABLE NAMES Should match the Table Names found in a
@@ -861,7 +865,9 @@ namespace DRADAVAN
                 tbl = new DataTable(theModelName);
 
                 theOutput = "";
-                rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theTableName, "");
+                DatabaseError theLoadError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theTableName, "");
+                if (theLoadError != DatabaseError.OK)
+                    rDatabaseError = theLoadError;
                 theResult = theResult + theOutput;
 
                 string theFieldName;
@@ -923,7 +929,6 @@ namespace DRADAVAN
 
             }
 
-            rDatabaseError = DatabaseError.OK;
             return rDatabaseError;
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Jet/ACE OLE DB providers (see OleDbConnection.cs): a command runs the Jet SQL
-// that DRADAVAN sends on SQLite. #date# literals (written in the current culture), and text that
+// that DRADAVAN sends on SQLite. #date# literals (month first, as Jet reads them), and text that
 // an INSERT or UPDATE writes into a Date/Time column, become SQLite date text, "?" parameters
 // bind in order whatever their names, [file.csv] names the text table file#csv, and
 // "CREATE TABLE name" with no column list makes a table that the following
@@ -204,7 +204,7 @@ namespace System.Data.OleDb
                 }
                 else if (aChar == '#' && (aEnd = theSql.IndexOf('#', i + 1)) > 0)
                 {
-                    DateTime aDate = DateTime.Parse(theSql.Substring(i + 1, aEnd - i - 1), CultureInfo.CurrentCulture);
+                    DateTime aDate = DateTime.Parse(theSql.Substring(i + 1, aEnd - i - 1), CultureInfo.InvariantCulture);
                     aResult.Append("'" + aDate.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'");
                     i = aEnd + 1;
                 }

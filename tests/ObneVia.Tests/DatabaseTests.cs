@@ -294,6 +294,9 @@ namespace ObneVia.Tests
             aCatalog.ActiveConnection.Close();
             Assert.Equal(new[] { "Bands", "Contacts" }, Database.Get_TableNames(aAdox).Cast<string>());
 
+            Assert.Equal(DatabaseError.ExceptionOccurred, Schema.Create_DatabaseSchema_ADOX_from_ConfigFile(ref aResult, m_Folder.PathOf("No/Such.accdb"), aConfig));
+            Assert.StartsWith("Error: ExceptionOccurred, Exception: ", aResult);
+
             aResult = "";
             Assert.Equal(DatabaseError.DataTableError, Schema.Create_DatabaseSchema_DDL_from_ConfigFile(ref aResult, aDdl, aConfig));
             Assert.Equal("DDL Stmt Error, Field Name [Select] is Reserved Word in Stmt [ALTER TABLE Contacts ADD Select Text(10)]\r\n"
@@ -306,7 +309,7 @@ namespace ObneVia.Tests
             aCatalog.ActiveConnection.Close();
 
             string aEmpty = m_Folder.PathOf("Empty.mdb");
-            Assert.Equal(DatabaseError.OK, Schema.Create_EmptyDatabase_SQL_DDL(ref aResult, aEmpty));
+            Assert.Equal(DatabaseError.ExceptionOccurred, Schema.Create_EmptyDatabase_SQL_DDL(ref aResult, aEmpty));
             Assert.Empty(Database.Get_TableNames(aEmpty));
             using (var aConnection = new OleDbConnection())
             using (var aName = new System.Windows.Forms.ComboBox { Text = "Log" })

@@ -80,8 +80,19 @@ namespace ObneVia.Tests
             Assert.Equal(new[] { "Alice", "Hiram", "Net Control", "Off Air" }, LogManager.Get_NCS_Callsign_List(ref aResult, aLog, aSpan).Cast<string>());
             Assert.Equal(new[] { "K1ABC", "W1AW" }, LogManager.Get_NET_Designator_List(ref aResult, aLog, aSpan).Cast<string>());
             Assert.Equal(new[] { "N0NET", "KB1OFF" }, LogManager.Get_OFF_AIR_Activity_List(ref aResult, aLog, aSpan).Cast<string>());
-            Assert.Empty(LogManager.Get_NCS_Callsign_List(ref aResult, m_Folder.PathOf("Missing.mdb"), aSpan));
+            System.Globalization.CultureInfo aCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { "K1ABC", "W1AW" }, LogManager.Get_NET_Designator_List(ref aResult, aLog, aSpan).Cast<string>());
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = aCulture;
+            }
             Assert.Equal("", aResult);
+            Assert.Empty(LogManager.Get_NCS_Callsign_List(ref aResult, m_Folder.PathOf("Missing.mdb"), aSpan));
+            Assert.Contains(", Query=SELECT DISTINCT COL_NAME, COL_TIME_ON", aResult);
         }
 
         [Fact]
@@ -108,7 +119,7 @@ namespace ObneVia.Tests
             Assert.Equal(DatabaseError.OK, LogManager.UpdateMyStationInfo(ref aResult, ref aRecord, "2026-12-13"));
             Assert.Equal(new object[] { "K1ABC", "N0CALL", "N0CALL", "FN31pr", "Newington", "CT", "United States" },
                          new[] { "CALL", "STATION_CALLSIGN", "OPERATOR", "MY_GRIDSQUARE", "MY_CITY", "MY_STATE", "MY_COUNTRY" }.Select(theField => aRecord["COL_" + theField]));
-            Assert.StartsWith("Log Record After Update=\r\n", aResult);
+            Assert.Contains("Log Record After Update=\r\n", aResult);
 
             aResult = "";
             Assert.Equal(DatabaseError.QueryError, LogManager.UpdateMyStationInfo(ref aResult, ref aRecord, "1985-06-01"));
