@@ -323,8 +323,6 @@ namespace DRADAVAN
 
                     theFillCount = theDataAdapter.Fill(theDataSet, theTableName);
 
-                    theDatabaseError = DatabaseError.OK;
-
 
                     theResult += "Loaded Table[" + k + "]=" + theTableName + ", ";
                     theResult += "FillCount=" + theFillCount + "\r\n";
@@ -338,8 +336,8 @@ namespace DRADAVAN
                 }
             }
 
-            // Only the last table's result is returned. Messages for each table are collected in
-            // theResult.
+            // A table that failed to load makes the result QueryError. Messages for each table are
+            // collected in theResult.
             return theDatabaseError;
         }
 
@@ -535,13 +533,16 @@ namespace DRADAVAN
                 }
                 thePrimaryKeyString += "}";
 
-                // With one key column, ordinal 0 is used. With two, the first key column's ordinal
-                // is used. A table with no key, or with three or more key columns, falls to
-                // default and throws.
+                // With one or two key columns, the first key column's ordinal is used, and with no
+                // key column, ordinal 0. A table with three or more key columns falls to default
+                // and throws.
                 switch (colIx)
                 {
-                    case 0:
+                    case -1:
                         thePrimaryKeyOrdinal = 0;
+                        break;
+                    case 0:
+                        thePrimaryKeyOrdinal = thePrimaryKeyList[0].Ordinal;
                         break;
                     case 1:
                         thePrimaryKeyOrdinal = thePrimaryKeyList[0].Ordinal;
@@ -646,6 +647,7 @@ namespace DRADAVAN
 
             DataTable theDataTable;
             int thePrimaryKeyColumnNumber;
+            DatabaseError theDatabaseError = DatabaseError.OK;
 
             for (int k = 0; k < theDataSet.Tables.Count; k++)
             {
@@ -653,20 +655,26 @@ namespace DRADAVAN
 
                 theResult += string.Format("Table[{0}] Name={1}\r\n", k, theDataTable.TableName);
 
-                // Every table must have a primary key set, otherwise PrimaryKey[0] throws. Only
-                // the first key column is used.
+                // Every table must have a primary key set. Only the first key column is used.
+                if (theDataTable.PrimaryKey.Length <= 0)
+                {
+                    Database.Close_Connection_OLEDB(theConnection);
+                    return DatabaseError.DataTableError;
+                }
                 thePrimaryKeyColumnNumber = theDataTable.PrimaryKey[0].Ordinal;
 
                 Save_DataTable_to_Database(ref theResult, ref theConnection, ref theDataTable, thePrimaryKeyColumnNumber);
+
+                // A row whose command failed keeps its change, and the save reports it.
+                if (theDataTable.GetChanges(DataRowState.Added | DataRowState.Modified) != null)
+                    theDatabaseError = DatabaseError.CommandError;
 
 
             }
 
             Database.Close_Connection_OLEDB(theConnection);
 
-            // OK is returned for any non-null DataSet. The per-row command results are not passed
-            // back.
-            return DatabaseError.OK;
+            return theDatabaseError;
         }
 
         public static void Save_DataTable_to_Database(ref string theResult, ref OleDbConnection theConnection, ref DataTable theDataTable, int thePrimaryKeyIndex)
@@ -741,17 +749,19 @@ namespace DRADAVAN
             DataSetDateTime theDateTimeMode = theDataRow.Table.Columns[thePrimaryKeyIndex].DateTimeMode;
 
  
-            // The WHERE value comes from the row's current key.
-            theWhereClause = theDataRow[thePrimaryKeyIndex].ToString();
+            // The WHERE value comes from the row's original key, the one the database holds.
+            theWhereClause = theDataRow[thePrimaryKeyIndex, DataRowVersion.Original].ToString();
 
                                     
             theWhereClause = Format_Key_Value(theDataRow.Table.Columns[thePrimaryKeyIndex], theWhereClause);
             theDatabaseError = DatabaseError.OK;
-            // Column 0 is skipped, so the first column is never updated and is treated as the key
-            // position. Each column gets its own UPDATE statement. If one statement fails partway
-            // through, the columns written before it stay written.
-            for (int count = 1; count < theDataTable.Columns.Count; count++)
+            // The key column is skipped, so the key is never updated. Each column gets its own
+            // UPDATE statement. If one statement fails partway through, the columns written before
+            // it stay written.
+            for (int count = 0; count < theDataTable.Columns.Count; count++)
             {
+                if (count == thePrimaryKeyIndex)
+                    continue;
                 theColumnName = theDataTable.Columns[count].ColumnName;
 
                 theValue = theDataRow[count].ToString();
@@ -780,15 +790,18 @@ namespace DRADAVAN
                 }
 
 
-                // Only the result of the last UPDATE is kept in theDatabaseError. If the table has
-                // just one column, no statement runs and OK is returned.
-                theDatabaseError = Schema.SQL_Command(theConnection, theQueryStatement);
+                // A failed UPDATE is kept in theDatabaseError. If the table has just the key
+                // column, no statement runs and OK is returned.
+                DatabaseError theCommandError = Schema.SQL_Command(theConnection, theQueryStatement);
+                if (theCommandError != DatabaseError.OK)
+                    theDatabaseError = theCommandError;
 
             }
 
-            // The row is marked Unchanged whatever the commands returned. It is not resent on the
-            // next save.
-            theDataRow.AcceptChanges();
+            // The row is marked Unchanged only when every command succeeded; otherwise it is resent
+            // on the next save.
+            if (theDatabaseError == DatabaseError.OK)
+                theDataRow.AcceptChanges();
 
             return theDatabaseError;
 
@@ -861,10 +874,8 @@ namespace DRADAVAN
             {
                 theColumnName = theDataTable.Columns[count].ColumnName;
 
-                // The generated number always goes into the first column, whatever
-                // thePrimaryKeyIndex is. thePrimaryKeyIndex only chooses which column is scanned
-                // for the maximum.
-                if (count <= 0)
+                // The generated number goes into the key column, the one scanned for the maximum.
+                if (count == thePrimaryKeyIndex)
                 {
                     theValue = thePrimaryKeyAutoMax.ToString();
                 }
@@ -902,9 +913,10 @@ namespace DRADAVAN
 
 
             // The generated key is written back into the row, so the next added row gets the
-            // next number.
-            theDataRow[0] = thePrimaryKeyAutoMax;
-            theDataRow.AcceptChanges();
+            // next number. A row whose INSERT failed stays Added.
+            theDataRow[thePrimaryKeyIndex] = thePrimaryKeyAutoMax;
+            if (theDatabaseError == DatabaseError.OK)
+                theDataRow.AcceptChanges();
 
             return theDatabaseError;
 
@@ -1055,6 +1067,7 @@ namespace DRADAVAN
             {
                 theException = theResult;
                 theMessages += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.AdapterError;
             }
 
@@ -1069,6 +1082,7 @@ namespace DRADAVAN
             {
                 theException = theResult;
                 theMessages += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.CommandError;
             }
 
@@ -1091,6 +1105,7 @@ namespace DRADAVAN
             {
                 theException = theResult;
                 theMessages += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.DataSetError;
             }
 
@@ -1139,6 +1154,7 @@ namespace DRADAVAN
             {
                 theException = theError;
                 theResult += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.AdapterError;
             }
 
@@ -1150,6 +1166,7 @@ namespace DRADAVAN
             {
                 theException = theError;
                 theResult += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.CommandError;
             }
 
@@ -1162,6 +1179,7 @@ namespace DRADAVAN
             {
                 theException = theError;
                 theResult += APP.ShowException(theException);
+                Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.DataSetError;
             }
 
@@ -1289,9 +1307,8 @@ namespace DRADAVAN
             string theFilename;
 
             SaveFileDialog theSaveFileDialog = new SaveFileDialog();
-            // With CheckFileExists set, the dialog accepts only a file that already exists, so a
-            // save can only overwrite an existing file.
-            theSaveFileDialog.CheckFileExists = true;
+            // A new file name is accepted, as is an existing file to overwrite.
+            theSaveFileDialog.CheckFileExists = false;
             theSaveFileDialog.CheckPathExists = true;
             theSaveFileDialog.RestoreDirectory = true;
             theSaveFileDialog.Title = "Save File: XML Database";
@@ -1323,9 +1340,9 @@ namespace DRADAVAN
             string theFilename;
 
             SaveFileDialog theSaveFileDialog = new SaveFileDialog();
-            // CheckFileExists limits the schema save to existing files. A null DataSet is replaced
-            // by an empty one and writes an empty schema.
-            theSaveFileDialog.CheckFileExists = true;
+            // A new or an existing file is accepted. A null DataSet is replaced by an empty one and
+            // writes an empty schema.
+            theSaveFileDialog.CheckFileExists = false;
             theSaveFileDialog.CheckPathExists = true;
             theSaveFileDialog.RestoreDirectory = true;
             theSaveFileDialog.Title = "Save File: XML Schema";

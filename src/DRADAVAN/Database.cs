@@ -443,7 +443,7 @@ namespace DRADAVAN
         {
             string t;
             SaveFileDialog theCreateFileDialog = new SaveFileDialog();
-            theCreateFileDialog.CheckFileExists = true;
+            theCreateFileDialog.CheckFileExists = false;
             theCreateFileDialog.CheckPathExists = true;
             theCreateFileDialog.RestoreDirectory = true;
             theCreateFileDialog.Title = "Create File: Database File";
@@ -604,6 +604,7 @@ namespace DRADAVAN
             // empty list.
             theError = Open_Connection_OLEDB(theConnection, theDatabaseFilename);
             theTableNames = Get_TableNames(theConnection);
+            Close_Connection_OLEDB(theConnection);
             return theTableNames;
         }
         public static ArrayList Get_TableNames(OleDbConnection theConnection)
@@ -1338,12 +1339,14 @@ namespace DRADAVAN
                         theData = theDataTable.Columns[c].ExtendedProperties[theKey].ToString();
                         if (c == 0)
                         {
-                            theRow += string.Format(theFormatColumn + theFormat, theKey, theData);
+                            theRow += string.Format(theFormatColumn + theFormat, theData, theKey);
                         }
                         else
                             theRow += string.Format(theFormat, theData);
                     }
                 }
+                theRow += "\r\n";
+                theResult += theRow;
             }
             for (i = 0; i < theRows; i++)
             {

@@ -62,6 +62,9 @@ namespace ObneVia.Tests
             Assert.Equal(DatabaseError.OK, Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aFile));
             Assert.Equal("DataSet=Stations.mdb Created, From Database=" + aFile + "\r\nLoaded Table[0]=Bands, FillCount=2\r\nLoaded Table[1]=Stations, FillCount=3\r\n", aResult);
             Assert.Contains("DataSet Name=Stations.mdb\r\n", Adapter.Display_DataSet(ref aDataSet));
+            aResult = "";
+            Assert.Equal(DatabaseError.OK, Adapter.Show_DataSet_RowStatus(ref aResult, ref aDataSet, 1));
+            Assert.StartsWith("DataSet Name=Stations.mdb\r\nTable[0] Name=Bands\r\nPrimaryKeys={}\r\n Row[0], Key=20m, \r\n", aResult);
             Assert.Equal(new[] { "Bands", "Stations" }, Database.Get_TableNames(aFile).Cast<string>());
 
             DataTable aStations = aDataSet.Tables["Stations"];
@@ -236,6 +239,22 @@ namespace ObneVia.Tests
             Assert.Equal(DatabaseError.OK, Adapter.Load_DataTable(ref aResult, ref aSaved, aFile, "Log",
                                                                   "SELECT * FROM Log WHERE TimeOn >= #" + new DateTime(2026, 12, 1) + "# ORDER BY ID"));
             Assert.Equal(new object[] { new DateTime(2026, 12, 1, 10, 0, 0), new DateTime(2026, 12, 3, 8, 0, 0) }, aSaved.Rows.Cast<DataRow>().Select(theRow => theRow["TimeOn"]));
+
+            // A key after the first column; an update that the database refuses is kept and reported.
+            string aGrids = MakeDatabase("Grids.mdb",
+                "CREATE TABLE Grids (Grid TEXT(10) NOT NULL, ID LONG PRIMARY KEY)",
+                "INSERT INTO Grids VALUES ('FN31', 1)",
+                "INSERT INTO Grids VALUES ('FN32', 2)");
+            Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aGrids);
+            DataTable aTable = aDataSet.Tables["Grids"];
+            aTable.PrimaryKey = new[] { aTable.Columns["ID"] };
+            aTable.Rows[0]["Grid"] = "FN41";
+            aTable.Rows[1]["Grid"] = DBNull.Value;
+            aTable.Rows.Add("EM10", 0);
+            Assert.Equal(DatabaseError.CommandError, Adapter.Save_DataSet_to_Database(ref aResult, ref aDataSet, aGrids));
+            Assert.Equal(DataRowState.Modified, aTable.Rows[1].RowState);
+            Adapter.Load_DataTable(ref aResult, ref aSaved, aGrids, "Grids", "SELECT * FROM Grids ORDER BY ID");
+            Assert.Equal(new[] { "FN41 1", "FN32 2", "EM10 3" }, aSaved.Rows.Cast<DataRow>().Select(theRow => string.Join(" ", theRow.ItemArray)));
         }
 
         private string MakeConfig()
@@ -395,8 +414,6 @@ namespace ObneVia.Tests
             string aFile = MakeStationLog(), aResult = "", aXml = m_Folder.PathOf("Stations.xml"), aXsd = m_Folder.PathOf("Stations.xsd");
             DataSet aDataSet = null;
             Adapter.Load_DataSet_From_Database(ref aResult, ref aDataSet, aFile);
-            File.WriteAllText(aXml, "");
-            File.WriteAllText(aXsd, "");
 
             WorkingFolder.ChooseFile(aXml);
             Assert.Equal(DatabaseError.OK, Adapter.Save_DataSet_to_XML_Database(ref aResult, ref aDataSet));
@@ -422,8 +439,8 @@ namespace ObneVia.Tests
             Assert.Equal("", Database.Select_Filename());
             WorkingFolder.ChooseFile(aFile);
             Assert.Equal(new[] { aFile }, Database.Select_Filenames());
-            WorkingFolder.ChooseFile(aXml);
-            Assert.Equal(aXml, Database.Create_Filename());
+            WorkingFolder.ChooseFile(m_Folder.PathOf("New.mdb"));
+            Assert.Equal(m_Folder.PathOf("New.mdb"), Database.Create_Filename());
         }
     }
 }
