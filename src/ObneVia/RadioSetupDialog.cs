@@ -235,9 +235,11 @@ namespace ObneVia
             // Signal Name
             m_CAT_SignalName = CB_SIG_CAT.Text;
 
-            // Update.. only when the serial dialog returned OK
+            // A cancelled serial setup leaves the role's port and settings as they were.
             if (!aChanged)
                 return;
+
+            // Update..
             m_CAT_PortName = m_PortName;
             m_CAT_BaudRate = m_BaudRate;
             m_CAT_DataBits = m_DataBits;
@@ -254,9 +256,11 @@ namespace ObneVia
             // Signal Name
             m_PTT_SignalName = CB_SIG_PTT.Text;
 
-            // Update.. only when the serial dialog returned OK
+            // A cancelled serial setup leaves the role's port and settings as they were.
             if (!aChanged)
                 return;
+
+            // Update..
             m_PTT_PortName = m_PortName;
             m_PTT_BaudRate = m_BaudRate;
             m_PTT_DataBits = m_DataBits;
@@ -274,9 +278,11 @@ namespace ObneVia
             // Signal Name
             m_KEY_SignalName = CB_SIG_KEY.Text;
 
-            // Update.. only when the serial dialog returned OK
+            // A cancelled serial setup leaves the role's port and settings as they were.
             if (!aChanged)
                 return;
+
+            // Update..
             m_KEY_PortName = m_PortName;
             m_KEY_BaudRate = m_BaudRate;
             m_KEY_DataBits = m_DataBits;
@@ -293,9 +299,11 @@ namespace ObneVia
             // Signal Name
             m_FSK_SignalName = CB_SIG_FSK.Text;
 
-            // Update.. only when the serial dialog returned OK
+            // A cancelled serial setup leaves the role's port and settings as they were.
             if (!aChanged)
                 return;
+
+            // Update..
             m_FSK_PortName = m_PortName;
             m_FSK_BaudRate = m_BaudRate;
             m_FSK_DataBits = m_DataBits;
