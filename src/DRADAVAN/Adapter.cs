@@ -63,11 +63,9 @@ namespace DRADAVAN
             }
 
             // Get the Table Schema
-            string restrictions = "Tables";
-
             // The schema is read while the connection is open. Fill reopens the closed connection
             // on its own for each table.
-            DataTable schemaTable = myConnection.GetSchema(restrictions);
+            DataTable schemaTable = myConnection.GetSchema("Tables");
 
             myConnection.Close();
 
@@ -135,10 +133,6 @@ namespace DRADAVAN
                         theResult += "Loaded Table[" + RowNumber + "]=" + theTableName + ", ";
                         theResult += "FillCount=" + FillCount + "\r\n";
 
-
-                        myCommandBuilder = null;
-                        myDataAdapter = null;
-
                         break;						// End THis Row
 
                 }
@@ -151,10 +145,6 @@ namespace DRADAVAN
             // Show the Content of the DataSet
 
             theResult += Adapter.Display_DataSet_Details(ref myDataSet);
-
-
-            myDataSet = null;
-
 
             return theResult;
         }
@@ -331,7 +321,6 @@ namespace DRADAVAN
                 {
                     theDatabaseError = DatabaseError.QueryError;
 
-                    theFillCount = 0;
                     theResult += string.Format("Error Accessing Data: {0}\r\n",theException.Message);
                 }
             }
@@ -465,8 +454,6 @@ namespace DRADAVAN
             }
             catch (Exception theException)
             {
-                theFillCount = 0;
-
                 theResult += string.Format("Error Accessing Data: {0}\r\n", theException.Message);
                 theDatabaseError = DatabaseError.QueryError;
             }
@@ -494,11 +481,9 @@ namespace DRADAVAN
 
             theResult += string.Format("DataSet Name={0}\r\n", theDataSet.DataSetName);
 
-            DatabaseError theDatabaseError;
             DataTable theDataTable;
             DataRow theDataRow;
             DataColumn thePrimaryKey;
-            string theTableName;
             int thePrimaryKeyOrdinal;
             DataColumn[] thePrimaryKeyList;
             string thePrimaryKeyString;
@@ -509,8 +494,6 @@ namespace DRADAVAN
             for (int k = 0; k < theDataSet.Tables.Count; k++)
             {
                 theDataTable = theDataSet.Tables[k];
-                theTableName = theDataTable.TableName;
-
 
                 thePrimaryKeyList = theDataTable.PrimaryKey;
                 // This is the last index of the key array. It is -1 for no key column, 0 for one
@@ -568,11 +551,7 @@ namespace DRADAVAN
 
             }
 
-            
-
-            theDatabaseError = DatabaseError.OK;
-
-            return theDatabaseError;
+            return DatabaseError.OK;
         }
         public static string ShowRowProperties(ref DataRow theDataRow, int thePrimaryKeyIndex = 0, int theOption = 0)
         {
@@ -610,21 +589,21 @@ namespace DRADAVAN
 
 
             DataColumn[] theColumnInErrorList;
-            string theColumnInEror;
+            string theColumnsInError;
 
             if (theOption >= 5)
                 if (theDataRow.HasErrors)
                 {
                     theColumnInErrorList = theDataRow.GetColumnsInError();
 
-                    theColumnInEror = "{";
+                    theColumnsInError = "{";
                     for (int r = theColumnInErrorList.GetLowerBound(0); r <= theColumnInErrorList.GetUpperBound(0); r++)
-                        if (theColumnInEror.Length <= 1)
-                            theColumnInEror += theColumnInErrorList[r].ColumnName;
+                        if (theColumnsInError.Length <= 1)
+                            theColumnsInError += theColumnInErrorList[r].ColumnName;
                         else
-                            theColumnInEror += ", " + theColumnInErrorList[r].ColumnName;
-                    theColumnInEror += "}";
-                    theResult += string.Format("ColumnsInError={0}, ", theColumnInEror);
+                            theColumnsInError += ", " + theColumnInErrorList[r].ColumnName;
+                    theColumnsInError += "}";
+                    theResult += string.Format("ColumnsInError={0}, ", theColumnsInError);
                 }
 
             // Delete again so the row goes back to Deleted and a later save still finds it in that
@@ -689,11 +668,6 @@ namespace DRADAVAN
             theResult += theKeyColumnName;
             theResult += "}\r\n";
 
-
-            int thePrimaryKeyAutoMax;
-
-            thePrimaryKeyAutoMax = CalculateAutoNumberPrimaryKey(ref theDataTable, thePrimaryKeyIndex);
-
             for (int k = 0; k < theDataTable.Rows.Count; k++)
             {
                 theDataRow = theDataTable.Rows[k];
@@ -712,23 +686,18 @@ namespace DRADAVAN
         // The Row is Either, Added, Modified or Deleted
         public static void Save_DataRow_to_Database(ref string theResult, ref OleDbConnection theConnection, ref DataRow theDataRow, int thePrimaryKeyIndex)
         {
-            DatabaseError theDatabaseError;
-            DataTable theDataTable;
-
-            theDataTable = theDataRow.Table;
-
             // Only Modified, Deleted and Added rows are written. Unchanged and Detached rows fall
             // through. Rows are handled in table order.
             switch (theDataRow.RowState)
             {
                 case DataRowState.Modified:
-                    theDatabaseError = Update_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
+                    Update_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
                     break;
                 case DataRowState.Deleted:
-                    theDatabaseError = Delete_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
+                    Delete_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
                     break;
                 case DataRowState.Added:
-                    theDatabaseError = Insert_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
+                    Insert_DataRow_in_Database(ref theResult, ref theConnection, ref theDataRow, thePrimaryKeyIndex);
                     break;
             }
         }
@@ -745,8 +714,6 @@ namespace DRADAVAN
             string theQueryStatement;
             string thePrimaryKey = theDataRow.Table.Columns[thePrimaryKeyIndex].ColumnName;
             string theColumnName;
-            bool theAutoIncrement = theDataRow.Table.Columns[thePrimaryKeyIndex].AutoIncrement;
-            DataSetDateTime theDateTimeMode = theDataRow.Table.Columns[thePrimaryKeyIndex].DateTimeMode;
 
  
             // The WHERE value comes from the row's original key, the one the database holds.
@@ -852,9 +819,7 @@ namespace DRADAVAN
             DataTable theDataTable = theDataRow.Table;
 
             string theTableName = theDataTable.TableName;
-            string theColumnName;
             string theValue;
-            string thePrimaryKey = theDataRow.Table.Columns[thePrimaryKeyIndex].ColumnName;
 
             // No column list is given, so the VALUES must cover every column in the DataTable's
             // column order, and that order must match the database table.
@@ -867,13 +832,10 @@ namespace DRADAVAN
             thePrimaryKeyAutoMax++;
 
            
-            System.Type theValueType;
             string theValueTypeName;
             string theStatementFormat;
             for (int count = 0; count < theDataTable.Columns.Count; count++)
             {
-                theColumnName = theDataTable.Columns[count].ColumnName;
-
                 // The generated number goes into the key column, the one scanned for the maximum.
                 if (count == thePrimaryKeyIndex)
                 {
@@ -885,8 +847,7 @@ namespace DRADAVAN
                 }
 
 
-                theValueType = theDataTable.Columns[count].DataType;
-                theValueTypeName = theValueType.Name;
+                theValueTypeName = theDataTable.Columns[count].DataType.Name;
 
                 if (count > 0)
                     theStatementList += ", ";
@@ -895,7 +856,7 @@ namespace DRADAVAN
                 // Empty strings and DBNull both become SQL NULL without quotes.
                 if (theValue.Length <= 0)
                 {
-                    theStatementList += string.Format("NULL");
+                    theStatementList += "NULL";
                 }
                 else
                 {
@@ -1058,14 +1019,12 @@ namespace DRADAVAN
             else
                 theQueryString = theQuery;
 
-            Exception theException;
             try
             {
                 theDataAdapter = new OleDbDataAdapter(theQueryString, theConnection);
             }
-            catch (Exception theResult)
+            catch (Exception theException)
             {
-                theException = theResult;
                 theMessages += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.AdapterError;
@@ -1078,9 +1037,8 @@ namespace DRADAVAN
                 // again.
                 theDataBuilder = new OleDbCommandBuilder(theDataAdapter);
             }
-            catch (Exception theResult)
+            catch (Exception theException)
             {
-                theException = theResult;
                 theMessages += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.CommandError;
@@ -1101,9 +1059,8 @@ namespace DRADAVAN
                 // whatever the query selects.
                 theDataTable = theDataSet.Tables[theDatabaseTableName];
             }
-            catch (Exception theResult)
+            catch (Exception theException)
             {
-                theException = theResult;
                 theMessages += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.DataSetError;
@@ -1143,16 +1100,14 @@ namespace DRADAVAN
             OleDbCommandBuilder theDataBuilder;
 
 
-            Exception theException;
             try
             {
                 // The adapter is handed back by ref so the caller can call Update on it later.
                 // Update opens the closed connection itself.
                 theDataAdapter = new OleDbDataAdapter(theQuery, theConnection);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.AdapterError;
@@ -1162,9 +1117,8 @@ namespace DRADAVAN
             {
                 theDataBuilder = new OleDbCommandBuilder(theDataAdapter);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.CommandError;
@@ -1175,9 +1129,8 @@ namespace DRADAVAN
             {
                 theDataAdapter.Fill(theDataSet);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 Database.Close_Connection_OLEDB(theConnection);
                 return DatabaseError.DataSetError;
@@ -1352,7 +1305,6 @@ namespace DRADAVAN
                 theDataSet = new DataSet();
 
             theDialogResult = theSaveFileDialog.ShowDialog();
-            theFilename = theSaveFileDialog.FileName;
             if (theDialogResult == DialogResult.OK)
             {
                 theFilename = theSaveFileDialog.FileName;
@@ -1392,14 +1344,12 @@ namespace DRADAVAN
 
             theQueryString = "Select * from " + theDatabaseTableName;
 
-            Exception theException;
             try
             {
                 theDataAdapter = new OleDbDataAdapter(theQueryString, theConnection);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 return DatabaseError.AdapterError;
             }
@@ -1411,9 +1361,8 @@ namespace DRADAVAN
                 // column.
                 theDataBuilder = new OleDbCommandBuilder(theDataAdapter);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 return DatabaseError.CommandError;
             }
@@ -1423,9 +1372,8 @@ namespace DRADAVAN
             {
                 theFillCount = theDataAdapter.Fill(theDataSet, theDatabaseTableName);
             }
-            catch (Exception theError)
+            catch (Exception theException)
             {
-                theException = theError;
                 theResult += APP.ShowException(theException);
                 return DatabaseError.DataSetError;
             }
@@ -1439,17 +1387,14 @@ namespace DRADAVAN
 
             // Modify Dataset
 
-            string theQuery;
-
             theResult += Adapter.Display_DataSet_Details(ref theDataSet);
 
-            theQuery = theCallsign;
             DataRow theDataRow;
 
             // Row index 1 is the second row, so the table needs at least two rows. It must also
             // have DBKey and DBValue columns.
             theDataRow = theDataSet.Tables[theDatabaseTableName].Rows[1];
-            theDataRow["DBValue"] = theQuery;
+            theDataRow["DBValue"] = theCallsign;
 
 
             theDataRow = theDataSet.Tables[theDatabaseTableName].NewRow();

@@ -356,32 +356,32 @@ namespace DRADAVAN
         public static ArrayList GetListFromDataTable(ref DataTable theDataTable, int ColumnNumber = 0)
         {
             DataRow theDataRow;
-            ArrayList s = new ArrayList();
-            string w, u;
-            string[] v;
-            string r;
+            ArrayList theList = new ArrayList();
+            string theCell;
+            string[] thePieces;
+            string theItem;
             for (int i = 0; i < theDataTable.Rows.Count; i++)
             {
                 theDataRow = theDataTable.Rows[i];
                 // DBNull renders as an empty string and is skipped like any blank piece. A
                 // ColumnNumber outside the table throws.
-                w = theDataRow[ColumnNumber].ToString();
-                v = w.Split(',');
-                foreach (string j in v)
+                theCell = theDataRow[ColumnNumber].ToString();
+                thePieces = theCell.Split(',');
+                foreach (string thePiece in thePieces)
                 {
-                    r = j.Trim();
-                    if (r.Length > 0)
-                        if (!s.Contains(r))
-                            s.Add(r);
+                    theItem = thePiece.Trim();
+                    if (theItem.Length > 0)
+                        if (!theList.Contains(theItem))
+                            theList.Add(theItem);
                 }
             }
-            return s;
+            return theList;
 
         }
         // UI methods
         public static string Select_Filename()
         {
-            string t;
+            string theFilename;
             OpenFileDialog theOpenFileDialog = new OpenFileDialog();
             theOpenFileDialog.CheckFileExists = true;
             theOpenFileDialog.CheckPathExists = true;
@@ -401,14 +401,13 @@ namespace DRADAVAN
             theOpenFileDialog.Filter += "|ANY File|*.*";
             // Cancel returns an empty string, never null.
             if (theOpenFileDialog.ShowDialog() == DialogResult.OK)
-                t = theOpenFileDialog.FileName;
+                theFilename = theOpenFileDialog.FileName;
             else
-                t = string.Empty;
-            return t;
+                theFilename = string.Empty;
+            return theFilename;
         }
         public static string[] Select_Filenames()
         {
-            string t;
             string[] theArray;
             OpenFileDialog theOpenFileDialog = new OpenFileDialog();
             theOpenFileDialog.CheckFileExists = true;
@@ -428,12 +427,10 @@ namespace DRADAVAN
             theOpenFileDialog.Filter += "|ANY File|*.*";
             if (theOpenFileDialog.ShowDialog() == DialogResult.OK)
             {
-                t = theOpenFileDialog.FileName;
                 theArray = theOpenFileDialog.FileNames;
             }
             else
             {
-                t = string.Empty;
                 // Cancel returns an empty array, never null.
                 theArray = new string[0];
             }
@@ -441,7 +438,7 @@ namespace DRADAVAN
         }
         public static string Create_Filename()
         {
-            string t;
+            string theFilename;
             SaveFileDialog theCreateFileDialog = new SaveFileDialog();
             theCreateFileDialog.CheckFileExists = false;
             theCreateFileDialog.CheckPathExists = true;
@@ -460,54 +457,50 @@ namespace DRADAVAN
             theCreateFileDialog.Filter += "|XML|*.xml";
             theCreateFileDialog.Filter += "|ANY File|*.*";
             if (theCreateFileDialog.ShowDialog() == DialogResult.OK)
-                t = theCreateFileDialog.FileName;
+                theFilename = theCreateFileDialog.FileName;
             else
-                t = string.Empty;
-            return t;
+                theFilename = string.Empty;
+            return theFilename;
         }
         //Schema
         public static void Create_Schema_INI_File(string theDatabaseFilename)
         {
-            FileInfo f = new FileInfo(theDatabaseFilename);
-            string AppPath = f.DirectoryName + "\\Schema.ini";
-            FileInfo s = new FileInfo(AppPath);
-            string theResult;
+            FileInfo theFileInfo = new FileInfo(theDatabaseFilename);
+            string theSchemaFilename = theFileInfo.DirectoryName + "\\Schema.ini";
+            string theSchemaText;
             string theContents = "";
-            theContents += "[" + f.Name + "]\r\n";
+            theContents += "[" + theFileInfo.Name + "]\r\n";
             theContents += "ColNameHeader=True\r\n";
             theContents += "Format=TabDelimited\r\n";
             // A section is appended only when Schema.ini has no [name] section for the file.
             // Repeated opens of the same file therefore add a single section.
-            if (!File.Exists(AppPath))
+            if (!File.Exists(theSchemaFilename))
             {
-                File.AppendAllText(AppPath, theContents);
+                File.AppendAllText(theSchemaFilename, theContents);
             }
             else
             {
-                theResult = File.ReadAllText(AppPath);
-                if (!theResult.Contains("[" + f.Name + "]"))
+                theSchemaText = File.ReadAllText(theSchemaFilename);
+                if (!theSchemaText.Contains("[" + theFileInfo.Name + "]"))
                 {
-                    File.AppendAllText(AppPath, theContents);
+                    File.AppendAllText(theSchemaFilename, theContents);
                 }
             }
         }
         public static void Remove_Schema_INI_File(string theDatabaseFilename)
         {
-            FileInfo f = new FileInfo(theDatabaseFilename);
-            FileInfo s;
-            string AppPath = f.DirectoryName + "\\Schema.ini";
-            s = new FileInfo(AppPath);
-            string t, u;
-            if (File.Exists(AppPath))
+            FileInfo theFileInfo = new FileInfo(theDatabaseFilename);
+            string theSchemaFilename = theFileInfo.DirectoryName + "\\Schema.ini";
+            if (File.Exists(theSchemaFilename))
             {
-                string theText = File.ReadAllText(AppPath);
-                if (theText.Contains("[" + f.Name + "]"))
+                string theText = File.ReadAllText(theSchemaFilename);
+                if (theText.Contains("[" + theFileInfo.Name + "]"))
                 {
                     // theStart - 1 is the '[' that opens this file's section, and the search for
                     // the next '[' begins after it. For "[a.txt]...[b.txt]...", removing a.txt
                     // keeps only "[b.txt]...". If there is no later section, everything from the
                     // bracket to the end is dropped.
-                    int theStart = theText.IndexOf("[" + f.Name + "]") + 1;
+                    int theStart = theText.IndexOf("[" + theFileInfo.Name + "]") + 1;
                     int theEnd = theText.IndexOf("[", theStart);
                     if (theEnd < 0)
                     {
@@ -516,26 +509,24 @@ namespace DRADAVAN
                         // than left empty.
                         if (theText.Length <= 0)
                         {
-                            File.Delete(AppPath);
+                            File.Delete(theSchemaFilename);
                         }
                         else
                         {
-                            File.WriteAllText(AppPath, theText);
+                            File.WriteAllText(theSchemaFilename, theText);
 
                         }
                     }
                     else
                     {
-                        t = theText.Substring(0, theStart - 1);
-                        u = theText.Substring(theEnd);
-                        theText = t + u;
+                        theText = theText.Substring(0, theStart - 1) + theText.Substring(theEnd);
                         if (theText.Length <= 0)
                         {
-                            File.Delete(AppPath);
+                            File.Delete(theSchemaFilename);
                         }
                         else
                         {
-                            File.WriteAllText(AppPath, theText);
+                            File.WriteAllText(theSchemaFilename, theText);
                         }
                     }
                 }
@@ -596,30 +587,28 @@ namespace DRADAVAN
         }
         public static ArrayList Get_TableNames(string theDatabaseFilename)
         {
-            DatabaseError theError;
-            ArrayList theTableNames = new ArrayList();
+            ArrayList theTableNames;
             string ConnectionString = Create_ConnectionString_OLEDB(theDatabaseFilename);
             OleDbConnection theConnection = new OleDbConnection(ConnectionString);
             // If this open fails, the state check in the other overload turns the result into an
             // empty list.
-            theError = Open_Connection_OLEDB(theConnection, theDatabaseFilename);
+            Open_Connection_OLEDB(theConnection, theDatabaseFilename);
             theTableNames = Get_TableNames(theConnection);
             Close_Connection_OLEDB(theConnection);
             return theTableNames;
         }
         public static ArrayList Get_TableNames(OleDbConnection theConnection)
         {
-            string theCriteria = "Tables";
             string theTableName;
             DataTable theSchemaTable;
-            string theTableType, theResult;
+            string theTableType;
             int theColumnCount, i;
 
             ArrayList theDatabaseTableList = new ArrayList();
             if (theConnection.State != ConnectionState.Open) return theDatabaseTableList;
             // The OLE DB "Tables" schema collection supplies the TABLE_NAME and TABLE_TYPE columns
             // read below.
-            theSchemaTable = theConnection.GetSchema(theCriteria);
+            theSchemaTable = theConnection.GetSchema("Tables");
             foreach (DataRow theDataRow in theSchemaTable.Rows)
             {
                 theTableName = "";
@@ -736,7 +725,7 @@ namespace DRADAVAN
             DataRow theDataRow;
             int theRows = theDataTable.Rows.Count;
             int theColumns = theDataTable.Columns.Count;
-            int c, i, j;
+            int theFieldCount, i, j;
             // With no field list, every column is copied in table order.
             if (theFieldNameList == null)
             {
@@ -753,12 +742,12 @@ namespace DRADAVAN
                 // For a zero-based Vector, GetUpperBound(0) + 1 is its length. With 5 table
                 // columns and 3 names, the array gets 3 columns, filled by name in list order. A
                 // name that is not a table column throws.
-                c = Math.Min(theColumns, theFieldNameList.Vector.GetUpperBound(0) + 1);
-                theStringArray = new string[theRows, c];
+                theFieldCount = Math.Min(theColumns, theFieldNameList.Vector.GetUpperBound(0) + 1);
+                theStringArray = new string[theRows, theFieldCount];
                 for (i = 0; i < theRows; i++)
                 {
                     theDataRow = theDataTable.Rows[i];
-                    for (j = 0; j < c; j++)
+                    for (j = 0; j < theFieldCount; j++)
                         theStringArray[i, j] = theDataRow[(theFieldNameList.Vector[j])].ToString();
                 }
             }
@@ -772,7 +761,7 @@ namespace DRADAVAN
             string theResult = "";
             // Reading values from a deleted row throws, so such a row gets a fixed message
             // instead.
-            if (theDataRow.RowState == DataRowState.Deleted) return theResult = "DataRow Deleted\r\n";
+            if (theDataRow.RowState == DataRowState.Deleted) return "DataRow Deleted\r\n";
 
             int theColumns = theDataRow.Table.Columns.Count;
             string theColumnName, theVar;
@@ -816,7 +805,7 @@ namespace DRADAVAN
         // Display data of a query...
         public static string Display_Data_UsingQuery(OleDbConnection theConnection, string theSelectSQL)
         {
-            string q = "";
+            string theResult = "";
             string theRow;
             OleDbCommand theCommand;
             OleDbDataReader theReader;
@@ -834,9 +823,9 @@ namespace DRADAVAN
             {
                 // Errors are written into the returned text rather than signalled by a code, so
                 // the caller cannot tell failure from data without reading it.
-                q = string.Format("ERROR: {0}\r\n", DatabaseError.CommandError);
-                q += APP.ShowException(e);
-                return q;
+                theResult = string.Format("ERROR: {0}\r\n", DatabaseError.CommandError);
+                theResult += APP.ShowException(e);
+                return theResult;
             }
             try
             {
@@ -844,9 +833,9 @@ namespace DRADAVAN
             }
             catch (Exception e)
             {
-                q = string.Format("ERROR: {0}\r\n", DatabaseError.ReaderError);
-                q += APP.ShowException(e);
-                return q;
+                theResult = string.Format("ERROR: {0}\r\n", DatabaseError.ReaderError);
+                theResult += APP.ShowException(e);
+                return theResult;
             }
 
             theColumns = theReader.FieldCount;
@@ -869,7 +858,7 @@ namespace DRADAVAN
             }
             for (int c = 0; c < theColumns; c++)
             {
-                theData = theReader.GetDataTypeName(c).ToString();
+                theData = theReader.GetDataTypeName(c);
                 theColumnWidth[c] = Math.Max(theColumnWidth[c], theData.Length);
             }
             while (theReader.Read())
@@ -880,8 +869,8 @@ namespace DRADAVAN
                     theColumnWidth[i] = Math.Max(theColumnWidth[i], theData.Length);
                 }
             }
-            q += string.Format("Query: {0}\r\n", theSelectSQL);
-            q += string.Format("Column Count={0}\r\n", theColumns);
+            theResult += string.Format("Query: {0}\r\n", theSelectSQL);
+            theResult += string.Format("Column Count={0}\r\n", theColumns);
             theRow = "";
             for (int c = 0; c < theColumns; c++)
             {
@@ -897,12 +886,12 @@ namespace DRADAVAN
                     theRow += string.Format(theFormat, theName);
             }
             theRow += "\r\n";
-            q += theRow;
+            theResult += theRow;
             theRow = "";
             for (int c = 0; c < theColumns; c++)
             {
                 theFormat = string.Format("{{0,-{0}}}", theColumnWidth[c] + theGap);
-                theName = theReader.GetDataTypeName(c).ToString();
+                theName = theReader.GetDataTypeName(c);
                 if (c == 0)
                 {
                     theRow += string.Format("D Type\t" + theFormat, theName);
@@ -911,7 +900,7 @@ namespace DRADAVAN
                     theRow += string.Format(theFormat, theName);
             }
             theRow += "\r\n";
-            q += theRow;
+            theResult += theRow;
             theRow = "";
             for (int c = 0; c < theColumns; c++)
             {
@@ -925,8 +914,8 @@ namespace DRADAVAN
                     theRow += string.Format(theFormat, theName);
             }
             theRow += "\r\n";
-            q += theRow;
-            q += "ROW\r\n";
+            theResult += theRow;
+            theResult += "ROW\r\n";
             theReader.Close();
             try
             {
@@ -940,9 +929,9 @@ namespace DRADAVAN
             {
                 // A failure here replaces the whole report, so the header lines built so far are
                 // discarded and only the error text is returned.
-                q = string.Format("ERROR: {0}\r\n", DatabaseError.ExceptionOccurred);
-                q += APP.ShowException(e);
-                return q;
+                theResult = string.Format("ERROR: {0}\r\n", DatabaseError.ExceptionOccurred);
+                theResult += APP.ShowException(e);
+                return theResult;
             }
             theRows = 0;
             theColumns = theReader.FieldCount;
@@ -960,29 +949,22 @@ namespace DRADAVAN
                         theRow += string.Format(theFormat, theData);
                 }
                 theRow += "\r\n";
-                q += theRow;
+                theResult += theRow;
             }
-            q += string.Format("Total Rows:{0}\r\n", theRows);
-            q += "\t***** END OF DATA *****\r\n";
+            theResult += string.Format("Total Rows:{0}\r\n", theRows);
+            theResult += "\t***** END OF DATA *****\r\n";
             theReader.Close();
-            return q;
+            return theResult;
         }
         public static DatabaseError List_MetaSchemaTables(ref string theResult, OleDbConnection theConnection)
         {
-            DatabaseError theError;
-            string theContent = "";
-            string theCriteria = "Tables";
             // Read Schema
             if (theConnection.State != ConnectionState.Open) return DatabaseError.ConnectionStateError;
             // Unlike Load_StringArray_from_DatabaseTable, this overwrites theResult instead of
             // appending.
-            DataTable theSchemaTable = theConnection.GetSchema(theCriteria);
-            var s = "";
-            s += Schema.Display_Schema(ref theSchemaTable);
-            theContent += s;
-            theResult = theContent;
-            theError = DatabaseError.OK;
-            return theError;
+            DataTable theSchemaTable = theConnection.GetSchema("Tables");
+            theResult = Schema.Display_Schema(ref theSchemaTable);
+            return DatabaseError.OK;
         }
         public static string Display_DataTable_Data(ref DataTable theDataTable, int DisplayDetail = 0)
         {
@@ -1005,8 +987,8 @@ namespace DRADAVAN
                 theResult += "  TableProperties:\r\n";
                 theResult += string.Format("    Rows={0}, Columns={1}\r\n", theRows, theColumns);
                 theResult += string.Format("    {0}={1}\r\n", "CaseSensitive", theDataTable.CaseSensitive.ToString());
-                theResult += string.Format("    {0}={1}\r\n", "Namespace", theDataTable.Namespace.ToString());
-                theResult += string.Format("    {0}={1}\r\n", "Prefix", theDataTable.Prefix.ToString());
+                theResult += string.Format("    {0}={1}\r\n", "Namespace", theDataTable.Namespace);
+                theResult += string.Format("    {0}={1}\r\n", "Prefix", theDataTable.Prefix);
                 theResult += "    ExtendedProperties:\r\n";
                 foreach (string theKey in theDataTable.ExtendedProperties.Keys)
                 {
@@ -1249,7 +1231,7 @@ namespace DRADAVAN
                 for (int c = 0; c < theColumns; c++)
                 {
                     theFormat = string.Format("{{0,-{0}}}", theColumnWidth[c] + theGap);
-                    theData = theDataTable.Columns[c].Expression.ToString();
+                    theData = theDataTable.Columns[c].Expression;
                     if (c == 0)
                     {
                         theRow += string.Format(theFormatColumn + theFormat, theData, "EXPR");
@@ -1266,7 +1248,7 @@ namespace DRADAVAN
                 for (int c = 0; c < theColumns; c++)
                 {
                     theFormat = string.Format("{{0,-{0}}}", theColumnWidth[c] + theGap);
-                    theData = theDataTable.Columns[c].Prefix.ToString();
+                    theData = theDataTable.Columns[c].Prefix;
                     if (c == 0)
                     {
                         theRow += string.Format(theFormatColumn + theFormat, theData, "PFX");
@@ -1283,7 +1265,7 @@ namespace DRADAVAN
                 for (int c = 0; c < theColumns; c++)
                 {
                     theFormat = string.Format("{{0,-{0}}}", theColumnWidth[c] + theGap);
-                    theData = theDataTable.Columns[c].Namespace.ToString();
+                    theData = theDataTable.Columns[c].Namespace;
                     if (c == 0)
                     {
                         theRow += string.Format(theFormatColumn + theFormat, theData, "NMSPC");
