@@ -56,7 +56,7 @@ namespace DRADAVAN
         /// Runs the base setup first, then appends the application config info to the caption, so a
         /// caption set by the base is kept.
         /// </summary>
-        protected void Initialize()
+        protected new void Initialize()
         {
             base.Initialize();
             this.Text = this.Text + " - " + APP.GetApplicationConfigInfo();
@@ -74,7 +74,7 @@ namespace DRADAVAN
         /// menu strip beside the first. The base reset runs between the two steps, so derived state
         /// is reset before the designer layout is rebuilt.
         /// </summary>
-        protected void ResetControls()
+        protected new void ResetControls()
         {
             // Must stay ahead of InitializeComponent; otherwise the old MS_MainMenu would remain
             // in Controls next to the new one. The old controls, components and form handlers go

@@ -40,16 +40,16 @@ namespace DRADAVAN
             aHelp_FilenameMHT = m_WorkingDirectory + Application.ProductName + ".mht";			// filename for help file in MHTML
             aHelp_FilenameHTML = m_WorkingDirectory + Application.ProductName + ".htm";
             // assume we can find the help file if it has the known name
-            string aTheHelpFile;
+            string aHelpFile;
 
             // The MHTML help file is preferred; the HTML name is used whether it exists or not.
             if (File.Exists(aHelp_FilenameMHT))
-                aTheHelpFile = aHelp_FilenameMHT;
+                aHelpFile = aHelp_FilenameMHT;
             else
-                aTheHelpFile = aHelp_FilenameHTML;
+                aHelpFile = aHelp_FilenameHTML;
 
             // assume we CAN find it; if not...we'll know soon enough! 8*)
-            m_HelpFile = new HTML_HelpFile(aTheHelpFile);
+            m_HelpFile = new HTML_HelpFile(aHelpFile);
 
         }
 
@@ -250,8 +250,6 @@ namespace DRADAVAN
                 }
 
                 // if subdirectories exist, search them
-
-                int aNum_SubDirs = aSubordinate_DirList.GetLength(0);
 
                 foreach (string aDirectory in aSubordinate_DirList)
                 {

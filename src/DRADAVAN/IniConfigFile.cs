@@ -89,8 +89,7 @@ namespace DRADAVAN
             if (theEditor.Length > 0) editor = theEditor;
             else editor = Globals.ConfigFile.GetParameter("Options", "Editor", false);
 
-            string s = @"\.exe";
-            if (Regex.IsMatch(editor, s, RegexOptions.IgnoreCase))
+            if (Regex.IsMatch(editor, @"\.exe", RegexOptions.IgnoreCase))
             {
             }
             else
@@ -212,9 +211,7 @@ namespace DRADAVAN
             // Single values are limited to the 255-character buffer, which includes the
             // terminator, so longer values come back cut short.
             StringBuilder resultString = new StringBuilder(255);
-            int resultSize;
-
-            string[] strings = new string[1000];
+            string[] strings;
 
             if (theSection.Length <= 0)
             {
@@ -241,7 +238,7 @@ namespace DRADAVAN
                 }
                 else
                 {
-                    resultSize = GetPrivateProfileString(theSection, theKey, "", resultString, 255, m_ConfigFilename);
+                    GetPrivateProfileString(theSection, theKey, "", resultString, 255, m_ConfigFilename);
                 }
 
             if (theUpdateMarked)
@@ -257,29 +254,26 @@ namespace DRADAVAN
         {
 
             StringBuilder founditem;
-            byte[] p = new byte[64000];
+            byte[] buffer = new byte[64000];
             string[] sectionList = new string[c_ArraySize];
 
             founditem = new StringBuilder();
 
-            int q;
             // The buffer receives names each ending in a zero byte, with an extra zero after the
             // last one. Bytes are widened to chars one by one, so only single-byte text is read
             // correctly.
-            q = GetPrivateProfileSectionNames(p, 64000, m_ConfigFilename);
+            GetPrivateProfileSectionNames(buffer, buffer.Length, m_ConfigFilename);
 
             int n;
 
-            int keycount = 0;
             int key = 0;
 
             founditem.Clear();
             for (n = 0; ; n++)
             {
-                if (p[n] == 0)
+                if (buffer[n] == 0)
                 {
-                    string s = founditem.ToString();
-                    sectionList[key] = s;
+                    sectionList[key] = founditem.ToString();
                     key++;
                     // The index skips past the terminator so that a second zero, the end of the
                     // list, stops the loop.
@@ -287,11 +281,10 @@ namespace DRADAVAN
                     founditem.Clear();
                 }
 
-                if (p[n] == 0) break;
+                if (buffer[n] == 0) break;
 
-                byte b = p[n];
+                byte b = buffer[n];
                 founditem.Append((char)b);
-                keycount++;
             }
 
             WritePrivateProfileString("ConfigControl", "Accessed", System.DateTime.Now.ToString(), m_ConfigFilename);
@@ -305,18 +298,16 @@ namespace DRADAVAN
         {
 
             StringBuilder founditem;
-            byte[] p = new byte[64000];
+            byte[] buffer = new byte[64000];
             string[] keyList = new string[c_ArraySize];
 
             founditem = new StringBuilder();
 
-            int q;
-            q = GetPrivateProfileSection(theSection, p, 64000, m_ConfigFilename);
+            GetPrivateProfileSection(theSection, buffer, buffer.Length, m_ConfigFilename);
 
             int n;
 
             bool streamKey;
-            int keycount = 0;
             int key = 0;
 
             founditem.Clear();
@@ -324,24 +315,22 @@ namespace DRADAVAN
             for (n = 0; ; n++)
             {
                 // A zero at the start is an empty section: no key is listed.
-                if (p[n] == 0 && n > 0)
+                if (buffer[n] == 0 && n > 0)
                 {
-                    string s = founditem.ToString();
-                    keyList[key] = s;
+                    keyList[key] = founditem.ToString();
                     key++;
                     n++;
                     founditem.Clear();
                     streamKey = true;
                 }
 
-                if (p[n] == 0) break;
+                if (buffer[n] == 0) break;
 
-                byte b = p[n];
-                // Byte 61 is '='. Only the part before it is kept, so each entry of the section
-                // yields just its key.
-                if (b == 61) streamKey = false;
+                byte b = buffer[n];
+                // Only the part before '=' is kept, so each entry of the section yields just its
+                // key.
+                if (b == '=') streamKey = false;
                 if (streamKey) founditem.Append((char)b);
-                keycount++;
 
             }
 

@@ -39,7 +39,7 @@ namespace ObneVia
             get
             {
                 Thread.BeginCriticalRegion();
-                bool result = m_FIFO_StringBuffer.Length > 0 ? false : true;
+                bool result = m_FIFO_StringBuffer.Length <= 0;
                 Thread.EndCriticalRegion();
                 return result;
             }

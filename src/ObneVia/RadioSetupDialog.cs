@@ -77,22 +77,22 @@ namespace ObneVia
         {
             // Sections - > Rigs List:
             //
-            string[] N = Globals.ConfigFile.GetSections();
+            string[] aSections = Globals.ConfigFile.GetSections();
 
             CB_RigName.Items.Clear();
 
             // Add an Initial EMPTY Item
             CB_RigName.Items.Add("");
             
-            foreach (var _s in N)
+            foreach (string aSection in aSections)
             {
                 // Listing stops at the first null entry, so sections after it are not offered.
-                if (_s == null) break;
+                if (aSection == null) break;
 
                 // The prefix match ignores case and the prefix is cut off, so section "RIG_Main"
                 // is listed as "Main".
-                if (_s.StartsWith("RIG_", StringComparison.CurrentCultureIgnoreCase))
-                    CB_RigName.Items.Add(_s.Substring("RIG_".Length));
+                if (aSection.StartsWith("RIG_", StringComparison.CurrentCultureIgnoreCase))
+                    CB_RigName.Items.Add(aSection.Substring("RIG_".Length));
             }
 
             // Selection must follow filling the list, or the preset rig name cannot be matched.
@@ -107,23 +107,23 @@ namespace ObneVia
             // that entry before advancing.
             if (Globals.ConfigFile.GetFirstParameter())
             {
-                bool f;
+                bool aMore;
                 do
                 {
-                    string _section = Globals.ConfigFile.GetCurrentSection();
+                    string aSection = Globals.ConfigFile.GetCurrentSection();
 
                     // Only keys of the "RadioTypes" section become radio types. This section-name
                     // match is case-sensitive, unlike the "RIG_" match.
-                    if (_section == "RadioTypes")
+                    if (aSection == "RadioTypes")
                     {
-                        string _rigName = Globals.ConfigFile.GetCurrentKey();
+                        string aRadioType = Globals.ConfigFile.GetCurrentKey();
 
-                        CB_RadioType.Items.Add(_rigName);
+                        CB_RadioType.Items.Add(aRadioType);
                     }
 
-                    f = Globals.ConfigFile.GetNextParameter();
+                    aMore = Globals.ConfigFile.GetNextParameter();
 
-                } while (f);
+                } while (aMore);
             }
 
             GUI.SelectComboBoxItem(ref CB_RadioType, m_RadioType);
@@ -133,18 +133,18 @@ namespace ObneVia
         {
             // Every role gets the same list of ports present now, so a saved port that is not
             // attached cannot be matched.
-            string[] Ports = SerialPort.GetPortNames();
+            string[] aPortNames = SerialPort.GetPortNames();
             CB_PORT_CAT.Items.Clear();
             CB_PORT_KEY.Items.Clear();
             CB_PORT_FSK.Items.Clear();
             CB_PORT_PTT.Items.Clear();
 
-            foreach (string _pn in Ports)
+            foreach (string aPortName in aPortNames)
             {
-                CB_PORT_CAT.Items.Add(_pn);
-                CB_PORT_KEY.Items.Add(_pn);
-                CB_PORT_FSK.Items.Add(_pn);
-                CB_PORT_PTT.Items.Add(_pn);
+                CB_PORT_CAT.Items.Add(aPortName);
+                CB_PORT_KEY.Items.Add(aPortName);
+                CB_PORT_FSK.Items.Add(aPortName);
+                CB_PORT_PTT.Items.Add(aPortName);
             }
 
             // Set Ports
