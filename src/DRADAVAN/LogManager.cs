@@ -183,7 +183,6 @@ namespace DRADAVAN
         public static ArrayList Get_NCS_Callsign_List(ref string theResult, string theDatabaseFilename, TimeSpan theTimeSpan)
         {
 
-            String resultMessage = "";
             String formattedQuery;
             String tableName, columnNames;
             // The cutoff is in UTC, so COL_TIME_ON is assumed to be stored in UTC; a 2 hour span
@@ -198,7 +197,6 @@ namespace DRADAVAN
             // name appears once per contact time.
             formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# ORDER BY COL_NAME;", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
-            resultMessage = "";
             ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
@@ -207,7 +205,6 @@ namespace DRADAVAN
         public static ArrayList Get_NET_Designator_List(ref string theResult, string theDatabaseFilename, TimeSpan theTimeSpan)
         {
 
-            String resultMessage = "";
             String formattedQuery;
             String tableName, columnNames;
             DateTime offsetTime = DateTime.UtcNow - theTimeSpan;
@@ -219,7 +216,6 @@ namespace DRADAVAN
             // opposite condition, so the two lists never share a row.
             formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NOT NULL AND COL_BAND <> '') ORDER BY {0};", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
-            resultMessage = "";
             ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
@@ -228,7 +224,6 @@ namespace DRADAVAN
         public static ArrayList Get_OFF_AIR_Activity_List(ref string theResult, string theDatabaseFilename, TimeSpan theTimeSpan)
         {
 
-            String resultMessage = "";
             String formattedQuery;
             String tableName, columnNames;
             DateTime offsetTime = DateTime.UtcNow - theTimeSpan;
@@ -239,7 +234,6 @@ namespace DRADAVAN
             // Newest first, unlike the alphabetical on-air lists.
             formattedQuery = String.Format("SELECT DISTINCT {0} FROM {1} WHERE COL_TIME_ON >= #{2}# AND (COL_BAND IS NULL OR COL_BAND = '') ORDER BY COL_TIME_ON DESC;", columnNames, tableName, offsetTime.ToString(c_AccessDateFormat, CultureInfo.InvariantCulture));
 
-            resultMessage = "";
             ArrayList resultList = GetLogItemList(ref theResult, theDatabaseFilename, formattedQuery, theTimeSpan);
 
             return resultList;
@@ -300,10 +294,6 @@ namespace DRADAVAN
                 return result;
             }
 
-            ArrayList tableNames = Database.Get_TableNames(connection);
-
-            ArrayList queryResult;
-
             // Throws FormatException if theDateTime cannot be parsed in the current culture.
             DateTime dateItem = Convert.ToDateTime(theDateTime);
 
@@ -319,11 +309,7 @@ namespace DRADAVAN
             var dataSet = new DataSet("StationInformation");
             dataAdapter.Fill(dataSet);
 
-            queryResult = new ArrayList();
-            foreach (DataTable t in dataSet.Tables) queryResult.Add(t.TableName);
-
-            DataTable dataTable = new DataTable();
-            dataTable = dataSet.Tables[0];
+            DataTable dataTable = dataSet.Tables[0];
 
             // When several rows cover the date, only the first one is used.
             if (dataTable.Rows.Count <= 0)
@@ -453,8 +439,7 @@ namespace DRADAVAN
 
                 if (numberOfRows > 0)
                 {
-                    DataTable dataTable = new DataTable();
-                    dataTable = dataSet.Tables[0];
+                    DataTable dataTable = dataSet.Tables[0];
 
                     if (dataTable.Rows.Count <= 0)
                     {
@@ -519,8 +504,7 @@ namespace DRADAVAN
 
                 if (numberOfRows > 0)
                 {
-                    DataTable dataTable = new DataTable();
-                    dataTable = dataSet.Tables[0];
+                    DataTable dataTable = dataSet.Tables[0];
 
                     if (dataTable.Rows.Count <= 0)
                     {

@@ -32,8 +32,6 @@ namespace DRADAVAN
             DatabaseError theDatabaseError;
             OleDbCommand theOleDbCommand;
 
-            string theE1;
-
             try
             {
                 theOleDbCommand = new OleDbCommand(
@@ -42,10 +40,9 @@ namespace DRADAVAN
                 theDatabaseError = DatabaseError.OK;
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 theDatabaseError = DatabaseError.ExceptionOccurred;
-                theE1 = ex.Message;
             }
             return theDatabaseError;
         }
@@ -380,11 +377,11 @@ namespace DRADAVAN
         {
             DatabaseError rDatabaseError;
 
-            string theFlag = "";
+            string theOutput = "";
 
             DataTable tbl = new DataTable();
 
-            Adapter.Load_DataTable(ref theFlag, ref tbl,
+            Adapter.Load_DataTable(ref theOutput, ref tbl,
                 theConfigFilename, theConfigTableName, "");
 
             DataRow row;
@@ -488,7 +485,6 @@ namespace DRADAVAN
 
             try
             {
-                theDataTable = new DataTable();
                 theConnection.Open();
                 // Reads only the "Tables" collection. The connection is closed before the
                 // Schema.ini file is removed.
@@ -500,7 +496,6 @@ namespace DRADAVAN
 
 
                 rDatabaseError = DatabaseError.OK;
-                theErrorOutput = "";
                 return rDatabaseError;
             }
             catch (Exception ex)
@@ -556,18 +551,15 @@ namespace DRADAVAN
             Database.Open_Connection_OLEDB(theConnection, theDatabaseFilename);
 
             string theCommand;
-            string theC1;
-            string theC2;
+            string theConfigTableName;
 
-            string theTableName;
             string theModelName;
             string theFieldName;
             string theDataType;
             string theFldLength;
 
-            foreach (object x in theTableNames)
+            foreach (string theTableName in theTableNames)
             {
-                theTableName = (string)x;
                 if (theTableName.EndsWith("$"))
                 {
                     // TrimEnd strips every trailing '$', so "Fields$$" also becomes "Fields". The
@@ -575,23 +567,22 @@ namespace DRADAVAN
                     theModelName = theTableName.TrimEnd(new char[] { '$' });
                     // The bracketed form is used only to read the config table. The created table
                     // uses the unbracketed model name.
-                    theC2 = string.Format("[{0}]", theTableName);
+                    theConfigTableName = string.Format("[{0}]", theTableName);
                 }
                 else
                 {
                     theModelName = theTableName;
-                    theC2 = theTableName;
+                    theConfigTableName = theTableName;
                 }
 
                 // Creates the table with no columns. The ALTER TABLE statements below add each
                 // configured field one at a time, so the table must exist before that loop runs.
-                theC1 = string.Format("CREATE TABLE {0}", theModelName);
-                SQL_Command(theConnection, theC1);
+                SQL_Command(theConnection, string.Format("CREATE TABLE {0}", theModelName));
 
                 tbl = new DataTable(theModelName);
 
                 theOutput = "";
-                rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theC2, "");
+                rDatabaseError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theConfigTableName, "");
                 theResult = theResult + theOutput;
 
                 for (int i = 0; i < tbl.Rows.Count; i++)
@@ -648,25 +639,24 @@ namespace DRADAVAN
             
             string theDescr;
 
-            foreach (object x in theTableNames)
+            foreach (string theTableName in theTableNames)
             {
-                theTableName = (string)x;
                 if (theTableName.EndsWith("$"))
                 {
                     theModelName = theTableName.TrimEnd(new char[] { '$' });
-                    theC2 = string.Format("[{0}]", theTableName);
+                    theConfigTableName = string.Format("[{0}]", theTableName);
                 }
                 else
                 {
                     theModelName = theTableName;
-                    theC2 = theTableName;
+                    theConfigTableName = theTableName;
                 }
 
 
                 tbl = new DataTable(theModelName);
 
                 theOutput = "";
-                DatabaseError theLoadError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theC2, "");
+                DatabaseError theLoadError = Adapter.Load_DataTable(ref theOutput, ref tbl, theConfigFilename, theConfigTableName, "");
                 if (theLoadError != DatabaseError.OK)
                     rDatabaseError = theLoadError;
                 theResult = theResult + theOutput;
@@ -704,8 +694,6 @@ namespace DRADAVAN
             // Closing through the catalog also closes theADOConnection, because the catalog holds
             // that connection as its active connection.
             theCatalog.ActiveConnection.Close();
-            theCatalog = null;
-            theADOConnection = null;
             return rDatabaseError;
 
 
@@ -924,8 +912,6 @@ namespace DRADAVAN
                     theTable.Columns[theFieldName].Properties["Description"].Value = theDescr;
                 }
                 theCatalog.ActiveConnection.Close();
-                theCatalog = null;
-                theADOConnection = null;
 
             }
 
@@ -944,17 +930,10 @@ namespace DRADAVAN
 
             const string theSchemaFilename = "Schema.txt";
 
-            string theResult;
-
-            bool theResultOutput = false;
-
             // Schema.txt is relative to the working directory. It is deleted first so that the
             // appends below start from an empty file.
             if (File.Exists(theSchemaFilename))
                 File.Delete(theSchemaFilename);
-
-            theOutput = "";
-            theResult = "";
 
             // A connection that is not open returns an "ERROR:" line instead of schema text, and
             // Schema.txt stays deleted.
@@ -969,11 +948,7 @@ namespace DRADAVAN
             // column of each row holds a collection name, which is passed back to GetSchema below.
             theDataTable = theConnection.GetSchema();
 
-            theOutput = "";
-            theOutput = theOutput + Display_Schema(ref theDataTable);
-            theResult = theResult + theOutput;
-
-            theResultOutput = false;
+            theOutput = Display_Schema(ref theDataTable);
             File.AppendAllText(theSchemaFilename, theOutput);
 
             rResult = rResult + theOutput;
@@ -986,10 +961,8 @@ namespace DRADAVAN
                 // refuses will throw here.
                 theDataTableItem = theConnection.GetSchema(theTableName);
 
-                theOutput = "";
-                theOutput = theOutput + Display_Schema(ref theDataTableItem);
+                theOutput = Display_Schema(ref theDataTableItem);
 
-                theResultOutput = false;
                 File.AppendAllText(theSchemaFilename, theOutput);
 
                 rResult = rResult + theOutput;
@@ -1010,13 +983,12 @@ namespace DRADAVAN
 
             theResult = theResult + "LIST OF TABLES AND PROPERTIES\r\n";
             DataTable theDataTable = theConnection.GetSchema(theCollectionName);
-            DatabaseError theOutput = Show_Tables_All(ref theItemResult, theDataTable);
+            Show_Tables_All(ref theItemResult, theDataTable);
             theResult = theResult + theItemResult;
 
-            // The result of Show_Tables_All is replaced, so the method returns OK once the
+            // The result of Show_Tables_All is not used, so the method returns OK once the
             // connection is open.
-            theOutput = DatabaseError.OK;
-            return theOutput;
+            return DatabaseError.OK;
         }
 
 
@@ -1033,10 +1005,6 @@ namespace DRADAVAN
 
             string theFormat;
 
-            int theCount = 0;
-
-            int theNumberOfColumns = theDataTable.Columns.Count;
-
             // Fixed-width columns: names longer than a field's width, such as a table name over 30
             // characters, push the rest of that line to the right instead of being cut.
             theFormat = "{0,-30} {1,-15} {2,-30} {3,-20} {4,-20}\r\n";
@@ -1045,8 +1013,6 @@ namespace DRADAVAN
 
             foreach (DataRow row in theDataTable.Rows)
             {
-                theCount++;
-
                 // These five column names are the ones in the OleDb "Tables" schema collection. A
                 // table without them throws ArgumentException.
                 theTableName = row["TABLE_NAME"].ToString();
@@ -1084,17 +1050,14 @@ namespace DRADAVAN
         public static string Display_Schema(ref DataTable theDataTable)
         {
             string rResult = "";
-            string theA0;
             rResult = rResult +
-                    (theA0 = string.Format("  TableName={0}\r\n", theDataTable.TableName));
+                    string.Format("  TableName={0}\r\n", theDataTable.TableName);
 
-            int thePropCount;
             int theColumnCount;
             int theColumnIndex;
 
-            thePropCount = theDataTable.ExtendedProperties.Count;
             rResult = rResult +
-                    (theA0 = string.Format("    ExtendedProperties:\r\n", theDataTable.TableName));
+                    string.Format("    ExtendedProperties:\r\n", theDataTable.TableName);
             string thePropName;
             // Each key is cast to string, so any non-string key in ExtendedProperties throws
             // InvalidCastException.
@@ -1102,8 +1065,8 @@ namespace DRADAVAN
             {
                 thePropName = (string)theKeyword;
                 // A null property value throws on ToString.
-                rResult = rResult + (theA0 = string.Format("      {0}={1}\r\n", thePropName,
-                    theDataTable.ExtendedProperties[thePropName].ToString()));
+                rResult = rResult + string.Format("      {0}={1}\r\n", thePropName,
+                    theDataTable.ExtendedProperties[thePropName].ToString());
 
             }
 
@@ -1111,69 +1074,68 @@ namespace DRADAVAN
             for (theColumnIndex = 0; theColumnIndex < theColumnCount; theColumnIndex++)
             {
                 rResult = rResult +
-                    (theA0 = string.Format("    Column[{0}]Name={1}\r\n",
-                          theColumnIndex, theDataTable.Columns[theColumnIndex].ColumnName));
+                    string.Format("    Column[{0}]Name={1}\r\n",
+                          theColumnIndex, theDataTable.Columns[theColumnIndex].ColumnName);
 
                 rResult = rResult +
-                    (theA0 = string.Format("      AllowDBNull={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].AllowDBNull.ToString()));
+                    string.Format("      AllowDBNull={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].AllowDBNull.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      AutoIncrement={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].AutoIncrement.ToString()));
+                    string.Format("      AutoIncrement={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].AutoIncrement.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      AutoIncrementSeed={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].AutoIncrementSeed.ToString()));
+                    string.Format("      AutoIncrementSeed={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].AutoIncrementSeed.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      AutoIncrementStep={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].AutoIncrementStep.ToString()));
+                    string.Format("      AutoIncrementStep={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].AutoIncrementStep.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      Caption={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].Caption.ToString()));
+                    string.Format("      Caption={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].Caption.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      DataType={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].DataType.ToString()));
+                    string.Format("      DataType={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].DataType.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      DateTimeMode={0}\r\n",
-                         theDataTable.Columns[theColumnIndex].DateTimeMode.ToString()));
+                    string.Format("      DateTimeMode={0}\r\n",
+                         theDataTable.Columns[theColumnIndex].DateTimeMode.ToString());
 
                 // For a column with no default, DefaultValue is DBNull, which prints as an empty
                 // string.
                 rResult = rResult +
-                    (theA0 = string.Format("      DefaultValue={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].DefaultValue.ToString()));
+                    string.Format("      DefaultValue={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].DefaultValue.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      MaxLength={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].MaxLength.ToString()));
+                    string.Format("      MaxLength={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].MaxLength.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      Ordinal={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].Ordinal.ToString()));
+                    string.Format("      Ordinal={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].Ordinal.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      ReadOnly={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].ReadOnly.ToString()));
+                    string.Format("      ReadOnly={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].ReadOnly.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      Unique={0}\r\n",
-                        theDataTable.Columns[theColumnIndex].Unique.ToString()));
+                    string.Format("      Unique={0}\r\n",
+                        theDataTable.Columns[theColumnIndex].Unique.ToString());
 
                 rResult = rResult +
-                    (theA0 = string.Format("      ExtendedProperties:\r\n",
-                        theDataTable.Columns[theColumnIndex].Unique.ToString()));
+                    string.Format("      ExtendedProperties:\r\n",
+                        theDataTable.Columns[theColumnIndex].Unique.ToString());
 
-                thePropCount = theDataTable.Columns[theColumnIndex].ExtendedProperties.Count;
                 foreach (object theKeyword in theDataTable.Columns[theColumnIndex].ExtendedProperties.Keys)
                 {
                     thePropName = (string)theKeyword;
-                    rResult = rResult + (theA0 = string.Format("        {0}={1}\r\n", thePropName,
-                        theDataTable.Columns[theColumnIndex].ExtendedProperties[thePropName].ToString()));
+                    rResult = rResult + string.Format("        {0}={1}\r\n", thePropName,
+                        theDataTable.Columns[theColumnIndex].ExtendedProperties[thePropName].ToString());
 
                 }
 

@@ -105,15 +105,14 @@ namespace DRADAVAN
             }
 
             DataRow aRecord;
-            int aNum_Fields = theDataTable.Rows.Count;
-            int aNum_Columns = theDataTable.Columns.Count;
+            int aNum_Records = theDataTable.Rows.Count;
             string aID;
 
-            int aRecordrd = 0;
+            int aRecordIndex = 0;
 
-            for (aRecordrd = 0; aRecordrd < aNum_Fields; aRecordrd++)
+            for (aRecordIndex = 0; aRecordIndex < aNum_Records; aRecordIndex++)
             {
-                aRecord = theDataTable.Rows[aRecordrd];
+                aRecord = theDataTable.Rows[aRecordIndex];
                 aID = aRecord[theKeyFieldName].ToString();
                 // Rows whose key value is empty, or DBNull (which prints as empty), are kept in
                 // the table but left out of the dictionary.
@@ -133,16 +132,15 @@ namespace DRADAVAN
         /// <param name="theKeyFieldIndex">The index number for a field within the DataTable.</param>
         public void CreateSymbolTable(ref DataTable theDataTable, int theKeyFieldIndex)
         {
-            int aNum_Fields = theDataTable.Rows.Count;
-            int aNum_Columns = theDataTable.Columns.Count;
+            int aNum_Records = theDataTable.Rows.Count;
             DataRow aRecord;
             string aID;
 
-            int aRecordrd = 0;
+            int aRecordIndex = 0;
 
-            for (aRecordrd = 0; aRecordrd < aNum_Fields; aRecordrd++)
+            for (aRecordIndex = 0; aRecordIndex < aNum_Records; aRecordIndex++)
             {
-                aRecord = theDataTable.Rows[aRecordrd];
+                aRecord = theDataTable.Rows[aRecordIndex];
                 // An index outside the column range throws from the row indexer; there is no check
                 // here.
                 aID = aRecord[theKeyFieldIndex].ToString();
@@ -279,7 +277,7 @@ namespace DRADAVAN
             {
                 // The row is looked up before the key is removed, because the indexer returns null
                 // once the key is gone.
-                DataRow aRow = (DataRow)this[theKey];
+                DataRow aRow = this[theKey];
                 Dictionary.Remove(theKey);
                 // The row leaves the table as well, so its other data is lost too.
                 m_Symbols.Rows.Remove(aRow);	// remove the row from the collection
@@ -334,9 +332,9 @@ namespace DRADAVAN
             }
 
             // Check the contents of every row and widen each column to fit its longest value
-            for (int aRowed = 0; aRowed < m_Symbols.Rows.Count; aRowed++)
+            for (int aRowIndex = 0; aRowIndex < m_Symbols.Rows.Count; aRowIndex++)
             {
-                aRow = m_Symbols.Rows[aRowed];
+                aRow = m_Symbols.Rows[aRowIndex];
                 for (int i = 0; i < m_Symbols.Columns.Count; i++)
                 {
                     string aString_Value = aRow[i].ToString();
