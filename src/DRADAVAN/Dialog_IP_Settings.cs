@@ -257,7 +257,7 @@ namespace DRADAVAN
             try
             {
                 m_IP_Address = CB_IP_Address.Text;
-                L_Status.Text = string.Format("Status=OK");
+                L_Status.Text = "Status=OK";
             }
             catch (Exception ex)
             {
@@ -274,7 +274,7 @@ namespace DRADAVAN
                 // Empty or non-numeric text (e.g. "") throws here. m_IP_Port then keeps its last
                 // good value while the status shows the error.
                 m_IP_Port = Convert.ToInt32(CB_IP_Port.Text);
-                L_Status.Text = string.Format("Status=OK");
+                L_Status.Text = "Status=OK";
             }
             catch (Exception ex)
             {

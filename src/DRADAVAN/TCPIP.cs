@@ -55,14 +55,11 @@ namespace DRADAVAN
         /// <returns></returns>
         static public IPAddress GetPrimaryIPv4_IP_Address()
         {
-            // Several locals below are assigned but never read; only Bytes and addrFamily decide
-            // the result.
             string       strHostName;
             IPAddress[]  IPArray;
             IPAddress    theAddress, thePrimaryAddress;
             byte[]       Bytes;
             AddressFamily addrFamily;
-            string       hexValue;
 
             strHostName = System.Net.Dns.GetHostName();
             IPArray = System.Net.Dns.GetHostAddresses(strHostName);
@@ -76,7 +73,6 @@ namespace DRADAVAN
             {
                 theAddress = IPA;
                 Bytes = theAddress.GetAddressBytes();
-                hexValue = theAddress.ToString();
                 addrFamily = theAddress.AddressFamily;
                 if (addrFamily == AddressFamily.InterNetwork) 
                 {   // IPv4 Address
@@ -113,7 +109,6 @@ namespace DRADAVAN
             IPAddress    theAddress, thePrimaryAddress;
             byte[]       Bytes;
             AddressFamily addrFamily;
-            string hexValue;
 
             strHostName = System.Net.Dns.GetHostName();
             IPArray = System.Net.Dns.GetHostAddresses(strHostName);
@@ -124,7 +119,6 @@ namespace DRADAVAN
             {
                 theAddress = IPA;
                 Bytes = theAddress.GetAddressBytes();
-                hexValue = theAddress.ToString();
                 addrFamily = theAddress.AddressFamily;
                 // Unlike the IPv4 version, the first IPv6 address in resolver order is kept;
                 // link-local and other scopes are not told apart.
@@ -177,21 +171,21 @@ namespace DRADAVAN
             // Show Packet segment after DN
             // Used to display received packets in ListBox
 
-            string theStuff;
+            string theText;
 
             if (theBufferLength > 0)
             {
                 if (theBufferLength >= 12 && theBuffer[1] == 0) // Older Packets 
-                    theStuff = Encoding.UTF8.GetString(theBuffer, 12, theBufferLength - 12);
+                    theText = Encoding.UTF8.GetString(theBuffer, 12, theBufferLength - 12);
                 else // Newer Packets
-                    theStuff = Encoding.UTF8.GetString(theBuffer, 0, theBufferLength);
+                    theText = Encoding.UTF8.GetString(theBuffer, 0, theBufferLength);
             }
             else
             {
-                theStuff = "";
+                theText = "";
             }
 
-            return (theStuff);
+            return (theText);
         }
 
 
@@ -209,14 +203,14 @@ namespace DRADAVAN
         {
             int h1, h2;
 
-            string theStuff = "";
+            string theHex = "";
             // The high nibble picks the first digit and the low nibble the second; 0xA7 gives
             // "A7".
             h1 = (theByte & 0xf0) >> 4;
             h2 = (theByte & 0x0f) >> 0;
-            theStuff += "0123456789ABCDEF".Substring(h1, 1);
-            theStuff += "0123456789ABCDEF".Substring(h2, 1);
-            return theStuff;
+            theHex += "0123456789ABCDEF".Substring(h1, 1);
+            theHex += "0123456789ABCDEF".Substring(h2, 1);
+            return theHex;
         }
 
         /// <summary>
@@ -226,12 +220,10 @@ namespace DRADAVAN
         public static string ConvertToHex(string theString)
         {
             string hexValue = "";
-            char[] charValue = new char[10];
             byte byteValue;
             for (int i = 0; i < theString.Length; i++)
             {
-                charValue = theString.ToCharArray(i, 1);
-                byteValue = (byte)charValue[0];
+                byteValue = (byte)theString[i];
                 hexValue += ConvertToHex(byteValue);
 
             }
@@ -245,16 +237,16 @@ namespace DRADAVAN
         /// <returns></returns>
         public string ShowSocketStatus(Socket theSocket)
         {
-            string theStuff = "IP Status =";
+            string theStatus = "IP Status =";
             if (theSocket != null)
             {
-                theStuff = theStuff + " " + theSocket.SocketType.ToString();
-                theStuff = theStuff + " " + theSocket.ProtocolType.ToString();
+                theStatus = theStatus + " " + theSocket.SocketType.ToString();
+                theStatus = theStatus + " " + theSocket.ProtocolType.ToString();
                 if (theSocket.Connected)
-                    theStuff += " Conn ";
-                else theStuff += " Disc ";
+                    theStatus += " Conn ";
+                else theStatus += " Disc ";
             }
-            return theStuff;
+            return theStatus;
         }
 
         /// <summary>
@@ -263,9 +255,9 @@ namespace DRADAVAN
         public static string DisplayDataGram(ref byte[] theReceiveBuffer)
         {
             DataGram theDataGram = new DataGram(theReceiveBuffer);
-            string theStuff = string.Format("Command={0}, Name={1}, Message={2}\r\n",
+            string theText = string.Format("Command={0}, Name={1}, Message={2}\r\n",
                       theDataGram.m_Command, theDataGram.m_Name, theDataGram.m_Message);
-            return theStuff;
+            return theText;
         }
 
         /// <summary>
@@ -399,7 +391,7 @@ namespace DRADAVAN
          */
 
 
-            string theStuff = "";
+            string theRecord = "";
             string theString;
             string firstTag, lastTag;
 
@@ -409,12 +401,12 @@ namespace DRADAVAN
             int strIndex = 0;
             firstTag = "<?";
             strIndex = theString.IndexOf(firstTag, strIndex);
-            if (strIndex < 0) return theStuff;
+            if (strIndex < 0) return theRecord;
             strIndex += firstTag.Length;
 
             lastTag = "?>";
             strIndex = theString.IndexOf(lastTag, strIndex);
-            if (strIndex < 0) return theStuff;
+            if (strIndex < 0) return theRecord;
             strIndex += lastTag.Length;
 
 
@@ -422,13 +414,13 @@ namespace DRADAVAN
             // The first '<' after the declaration must open the root element; whitespace before it
             // is allowed.
             strIndex = theString.IndexOf(firstTag, strIndex);
-            if (strIndex < 0) return theStuff;
+            if (strIndex < 0) return theRecord;
             int strStart = strIndex;
             strIndex += firstTag.Length;
 
             lastTag = ">";
             strIndex = theString.IndexOf(lastTag, strIndex);
-            if (strIndex < 0) return theStuff;
+            if (strIndex < 0) return theRecord;
             strIndex += lastTag.Length;
 
             // innerTag is the full opening tag, e.g. "<contactinfo>". If the tag had attributes,
@@ -440,12 +432,12 @@ namespace DRADAVAN
 
             lastTag = modTag;
             strIndex = theString.IndexOf(lastTag, strIndex);
-            if (strIndex < 0) return theStuff;
+            if (strIndex < 0) return theRecord;
             strIndex += lastTag.Length;
 
             // The slice starts at 0, so the XML declaration and any bytes before it are kept.
-            theStuff = theString.Substring(0, strIndex);
-            return theStuff;
+            theRecord = theString.Substring(0, strIndex);
+            return theRecord;
         }
 
 

@@ -156,7 +156,7 @@ namespace DRADAVAN
             if (m_TCP_ServerClient != null)
                 m_TCP_ServerClient.Close();
             m_IP_Status = IP_Status.IP_Inactive;
-            m_Message = string.Format("TCP Listen Port Stopped");
+            m_Message = "TCP Listen Port Stopped";
             NotifyRoutine();
             return 0;
         }
@@ -166,7 +166,7 @@ namespace DRADAVAN
         //============================================================
         private void Listen()
         {
-            int i; // Loop Counter
+            int numberOfBytesRead;
             string ReceiveString;
 
             m_ReceiveBuffer = new byte[c_ReceiveBufferSize];
@@ -207,11 +207,11 @@ namespace DRADAVAN
                     // close does
                     try
                     {
-                        while ((i = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
+                        while ((numberOfBytesRead = m_TCP_ServerReceiveStream.Read(m_ReceiveBuffer, 0, m_ReceiveBuffer.Length)) != 0)
                         {   // Monitor data received from the Client
                             // ASCII turns bytes above 127 into '?', and a multi-byte character split
                             // across reads is not rejoined.
-                            ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, i);
+                            ReceiveString = System.Text.Encoding.ASCII.GetString(m_ReceiveBuffer, 0, numberOfBytesRead);
                             if (null != m_ReceiveRoutine)
                                 m_ReceiveRoutine(ReceiveString);
                         }
@@ -227,7 +227,7 @@ namespace DRADAVAN
                     m_TCP_ServerClient.Close();
                     m_TCP_ServerListener.Stop();
 
-                    m_Message = string.Format("TCP Listen Port Disconnected");
+                    m_Message = "TCP Listen Port Disconnected";
                     NotifyRoutine();
                     break;
 

@@ -240,10 +240,10 @@ namespace DRADAVAN
         private void ProcessReceivedData(ref byte[] theBuffer)
         {
             int bufferLength = theBuffer.Length;
-            string theStuff = TCPIP.DisplayRawPacket(ref theBuffer, bufferLength);
+            string theText = TCPIP.DisplayRawPacket(ref theBuffer, bufferLength);
             // ReceiveRoutine runs on the listener thread, not the UI thread. If it is null this
             // throws, the catch stops the loop, closes the socket and reports IP_Inactive.
-            m_ReceiveRoutine(theStuff);
+            m_ReceiveRoutine(theText);
         }
 
     }// class RCVR

@@ -181,18 +181,12 @@ namespace DRADAVAN
             // So Thread Safe
             //
 
-            DataGram theDataGram = new DataGram();
-            string theString;
-            List<byte> byteBuffer = new List<byte>();
-
             // An empty message sends nothing and still returns 0.
             if (theMessage.Length > 0)
             {
-                theString = theMessage;
-                byteBuffer.AddRange(Encoding.UTF8.GetBytes(theString));
                 // The shared buffer is replaced on each call; BeginSendTo gets a reference to the
                 // array as it stands at this call.
-                m_TransmitBuffer = byteBuffer.ToArray();
+                m_TransmitBuffer = Encoding.UTF8.GetBytes(theMessage);
                 if (m_IP_Status == IP_Status.IP_UDP_Active)
                 {
                     try
