@@ -225,28 +225,27 @@ namespace DRADAVAN
             if (m_ParameterTable != null)
                 configDocument = XDocument.Load(m_ParameterTable.Filename);
 
-            string xxx = theXmlDocument.OuterXml;
+            string xmlString = theXmlDocument.OuterXml;
             int spotLoc = 0;
-            int xmlnsLoc = xxx.IndexOf("xmlns=", spotLoc);
+            int xmlnsLoc = xmlString.IndexOf("xmlns=", spotLoc);
             if (xmlnsLoc >= 0)
             {
-                string dummy = xxx.Substring(xmlnsLoc, Math.Min(30, xxx.Length - xmlnsLoc));
                 // The +1 skips the opening quote, so the scan for the closing quote starts inside
                 // the URI.
                 int defaultSpotLoc = xmlnsLoc + "xmlns=".Length + 1;
 
-                spotLoc = xxx.IndexOf("\"", defaultSpotLoc);
+                spotLoc = xmlString.IndexOf("\"", defaultSpotLoc);
                 if (spotLoc > 0)
                 {
-                    string mainXML = xxx.Substring(defaultSpotLoc, spotLoc - defaultSpotLoc);
+                    string mainXML = xmlString.Substring(defaultSpotLoc, spotLoc - defaultSpotLoc);
                     if (m_DefaultNamespacePrefix.Length > 0)
                     {
                         theXmlNamespaceManager.AddNamespace(m_DefaultNamespacePrefix, mainXML);
                     }
                     else
                     {
-                        xxx = XmlnsDefaultRemove(xxx);
-                        theXmlDocument.LoadXml(xxx);
+                        xmlString = XmlnsDefaultRemove(xmlString);
+                        theXmlDocument.LoadXml(xmlString);
                     }
                 }
             }
@@ -257,38 +256,34 @@ namespace DRADAVAN
 
             do
             {
-                xmlnsLoc = xxx.IndexOf("xmlns:", spotLoc);
+                xmlnsLoc = xmlString.IndexOf("xmlns:", spotLoc);
                 if (xmlnsLoc < 0)
                 {
                     break;
                 }
 
-                string dummy2 = xxx.Substring(xmlnsLoc, Math.Min(30, xxx.Length - xmlnsLoc));
                 int fieldStart = xmlnsLoc + "xmlns:".Length;
                 spotLoc = fieldStart;
 
-                string dummy3 = xxx.Substring(spotLoc, Math.Min(30, xxx.Length - spotLoc));
                 // The prefix runs from just after "xmlns:" to the following "=\"".
-                int fieldEnd = xxx.IndexOf("=\"", spotLoc);
+                int fieldEnd = xmlString.IndexOf("=\"", spotLoc);
                 if (fieldEnd < 0)
                 {
                     break;
                 }
 
-                dummy3 = xxx.Substring(fieldEnd, Math.Min(30, xxx.Length - fieldEnd));
-                string fieldName = xxx.Substring(fieldStart, fieldEnd - fieldStart);
+                string fieldName = xmlString.Substring(fieldStart, fieldEnd - fieldStart);
 
                 fieldEnd += "=\"".Length;
                 spotLoc = fieldEnd;
 
-                spotLoc = xxx.IndexOf("\"", spotLoc);
+                spotLoc = xmlString.IndexOf("\"", spotLoc);
                 if (spotLoc < 0)
                 {
                     break;
                 }
 
-                dummy3 = xxx.Substring(spotLoc, Math.Min(30, xxx.Length - spotLoc));
-                string fieldContents = xxx.Substring(fieldEnd, spotLoc - fieldEnd);
+                string fieldContents = xmlString.Substring(fieldEnd, spotLoc - fieldEnd);
 
                 theXmlNamespaceManager.AddNamespace(fieldName, fieldContents);
                 // Moves past the closing quote so the next search cannot find the same declaration
@@ -784,11 +779,8 @@ namespace DRADAVAN
 
                 return AppErrorCode.APP_OK;
             }
-            catch (System.Net.WebException e1)
+            catch (System.Net.WebException)
             {
-                if (null == e1)
-                    e1 = null;
-
                 try
                 {
                     MSXML2.DOMDocument dom = new MSXML2.DOMDocument();
@@ -804,19 +796,13 @@ namespace DRADAVAN
 
                     return AppErrorCode.APP_OK;
                 }
-                catch (Exception theException)
+                catch (Exception)
                 {
-                    if (null == theException)
-                        theException = null;
-
                     return AppErrorCode.APP_Error_Exception;
                 }
             }
-            catch (Exception theException)
+            catch (Exception)
             {
-                if (null == theException)
-                    theException = null;
-
                 return AppErrorCode.APP_Error_Exception;
             }
         }
@@ -878,7 +864,6 @@ namespace DRADAVAN
 
             theResult = theResult + String.Format("Search Key={0}\r\n", SearchKey);
 
-            WorkingXML_Document = new XmlDocument();
             // The working variable refers to the shared document itself, not to a copy, so
             // XmlnsSetup's reload changes m_XML_Document.
             WorkingXML_Document = m_XML_Document;
@@ -1056,7 +1041,6 @@ namespace DRADAVAN
             }
             catch (System.Exception theException)
             {
-                keyNode = null;
                 returnString = String.Format("<{0}>", theException.Message);
                 return returnString;
             }
@@ -1086,10 +1070,8 @@ namespace DRADAVAN
             {
                 keyNode = theXmlNode.SelectSingleNode(theSearchKey);
             }
-            catch (System.Exception theException)
+            catch (System.Exception)
             {
-                keyNode = null;
-                returnString = String.Format("<{0}>", theException.Message);
                 returnString = "";
                 return returnString;
             }
@@ -1268,8 +1250,6 @@ namespace DRADAVAN
             // XML_GetDescendantValue. The second XmlnsReplace finds "xmlns:qrz=" and inserts a
             // further prefix, so that declaration becomes "xmlns:qrz:qrz=".
             tempXmlDocument.LoadXml(XmlnsReplace(theLogonResponse.OuterXml, "qrz"));
-
-            XmlNode theXmlNode = tempXmlDocument.DocumentElement;
 
             newSessionKey = XML_GetDescendantValue(ref tempXmlDocument, "Key", true);
 
@@ -1721,7 +1701,6 @@ namespace DRADAVAN
 
             theResult = theResult + String.Format("Section={0}, Parameter={1}\r\n", theSection, theKey);
             theValue = m_ParameterTable.GetParameter(theSection, theKey);
-            parameterString = theValue;
             theResult = theResult + String.Format("Value={0}\r\n", theValue);
 
             return AppErrorCode.APP_OK;
@@ -1882,11 +1861,11 @@ namespace DRADAVAN
                 // An empty section, key or value is reported in place of the entry, checked in
                 // that order of priority.
                 if (!(currentSection.Length > 0))
-                    theResult = theResult + String.Format("Config File Empty\r\n");
+                    theResult = theResult + "Config File Empty\r\n";
                 else if (!(currentKey.Length > 0))
-                    theResult = theResult + String.Format("Section Empty\r\n");
+                    theResult = theResult + "Section Empty\r\n";
                 else if (!(currentValue.Length > 0))
-                    theResult = theResult + String.Format("Value Not Available\r\n");
+                    theResult = theResult + "Value Not Available\r\n";
                 else
                     theResult = theResult + String.Format("Section={0}, Key={1}, Value={2}\r\n", 
                         currentSection, currentKey, currentValue);
