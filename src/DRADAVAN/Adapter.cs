@@ -335,7 +335,6 @@ namespace DRADAVAN
         {
             string theValue = "";
             string theResult = "";
-            DatabaseError theDatabaseError = DatabaseError.OK;
             DataRow theDataRow = null;
             string theQuery;
 
@@ -343,7 +342,7 @@ namespace DRADAVAN
             // names are inserted exactly as given.
             theQuery = string.Format("SELECT * FROM {0} WHERE {1} = '{2}'", theTableName, theKeyColumnName, (theKeyValue ?? "").Replace("'", "''"));
 
-            theDatabaseError = Load_DataRow_From_Database_Using_Query(ref theResult, ref theDataRow, theDatabaseFilename, theQuery);
+            Load_DataRow_From_Database_Using_Query(ref theResult, ref theDataRow, theDatabaseFilename, theQuery);
 
             // theDataRow is null after any failed load, so "" here can mean no row, a failed
             // query, a missing column or an empty value.
