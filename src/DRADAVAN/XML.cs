@@ -1813,7 +1813,7 @@ namespace DRADAVAN
             for (stringLoc = 0; null != (stringLine = stringArray[stringLoc]); stringLoc++)
             {
                 theResult = theResult + String.Format("Section[{0}]={1}\r\n",
-                    stringLoc, stringArray[stringLoc]);
+                    stringLoc, stringLine);
             }
 
             return AppErrorCode.APP_OK;
@@ -1835,7 +1835,7 @@ namespace DRADAVAN
             for (stringLoc = 0; null != (stringLine = stringArray[stringLoc]); stringLoc++)
             {
                 theResult = theResult + String.Format("Key[{0}]={1}\r\n",
-                    stringLoc, stringArray[stringLoc]);
+                    stringLoc, stringLine);
             }
 
             return AppErrorCode.APP_OK;
